@@ -1,0 +1,82 @@
+using System;
+using System.Reflection;
+using System.Runtime.InteropServices;
+
+namespace Zenteto.CommonModelLibrary.Attr
+{
+    /// <summary>
+    /// 最大长度，通常用于计算
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field
+        | AttributeTargets.Parameter | AttributeTargets.GenericParameter, AllowMultiple = false)]
+    public class MaxSizeAttribute : Attribute
+    {
+        public int Value { get; set; }
+
+        public MaxSizeAttribute(int size)
+        {
+            Value = size;
+        }
+
+        public static int MeasureLength(PropertyInfo pi)
+        {
+            if (pi == null)
+                return 0;
+            object[] attrobjs = pi.GetCustomAttributes(typeof(MaxSizeAttribute), false);
+
+            if (attrobjs != null && attrobjs.Length > 0)
+            {
+                return (attrobjs[0] as MaxSizeAttribute).Value;
+            }
+            else if (pi.PropertyType.IsValueType)
+            {
+                return Marshal.SizeOf(pi.PropertyType);
+            }
+            else
+            {
+                return 0;
+            }
+        }
+
+        public static int GetValue(Type obj)
+        {
+            if (obj == null)
+                return 0;
+            object[] attributes = obj.GetCustomAttributes(typeof(MaxSizeAttribute), false);
+
+            if (attributes != null && attributes.Length > 0)
+            {
+                return (attributes[0] as MaxSizeAttribute).Value;
+            }
+            else if (obj.IsValueType)
+            {
+                return Marshal.SizeOf(obj);
+            }
+            else if (obj.IsClass)
+            {
+                return 0;
+            }
+            else
+            {
+                return 0;
+            }
+        }
+
+        public static Boolean SetValue(Type obj, int value)
+        {
+            if (obj == null)
+                return false;
+            object[] attributes = obj.GetCustomAttributes(typeof(MaxSizeAttribute), false);
+
+            if (attributes != null && attributes.Length > 0)
+            {
+                (attributes[0] as MaxSizeAttribute).Value = value;
+                return true;
+            }
+            else
+            {
+                return false;
+            }
+        }
+    }
+}

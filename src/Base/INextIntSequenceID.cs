@@ -1,0 +1,7 @@
+namespace Zenteto.CommonModelLibrary.Base
+{
+    public interface INextIntSequenceID
+    {
+        uint NextInt();
+    }
+}

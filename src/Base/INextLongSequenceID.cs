@@ -1,0 +1,7 @@
+namespace Zenteto.CommonModelLibrary.Base
+{
+    public interface INextLongSequenceID
+    {
+        long NextLong();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zenteto.CommonModelLibrary.Base
+{
+    public interface INextShortSequenceID
+    {
+        ushort NextShort();
+    }
+}

@@ -1,0 +1,9 @@
+using System.ComponentModel;
+
+namespace Zenteto.CommonModelLibrary.Base
+{
+    public interface IZentetoNotifyPropertyValueChanged:INotifyPropertyChanged
+    {
+        void NotifyPropertyValueChangedEventHandler(object sender, PropertyChangedEventArgs e);
+    }
+}

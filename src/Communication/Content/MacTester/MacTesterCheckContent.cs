@@ -1,0 +1,239 @@
+using Zenteto.CommonModelLibrary.Attr;
+using Zenteto.CommonModelLibrary.Communication.Content.Common;
+using Zenteto.CommonModelLibrary.Model;
+using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using System;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
+using System.Xml.Serialization;
+
+namespace Zenteto.CommonModelLibrary.Communication.Content.MacTester
+{
+    /// <summary>
+    /// 支持 XML 序列化/反序列化
+    /// 支持对象的二进制编码/解码, 即支持对象的序列化/反序列化到二进制数组, 或者从二进制数组反序列化得到对象
+    /// </summary>
+    [Serializable]
+    [DataContract]
+    [JsonObject(MemberSerialization.OptOut)]
+    [TypeConverter(typeof(MessageContentTypeConverter))]
+    public class MacTesterCheckContent : AbstractMessageContentBase, IBinaryEncoder, IBinaryDecoder
+    {
+        /// <remarks></remarks>
+        /// <permission cref="System.Security.PermissionSet">Public Access</permission>
+        [DataMember()]
+        [Category("Design"), Description("数据长度, 单位为字节"), DisplayName("StringResources.Language.ContentByteCount")]
+        [System.ComponentModel.DesignOnly(true)]
+        [OrderIndex(110), DefaultSize(0), Attr.ReadOnly(true, true)]
+        [XmlAttribute, JsonIgnore]
+        public override int ContentByteCount
+        {
+            get
+            {
+                EnsureArrayObject();
+                return mCarrierSN.ContentByteCount
+                    + mProductSN.ContentByteCount
+                    + Marshal.SizeOf(this.Slot.GetType());
+            }
+        }
+
+        /// <summary>
+        /// 穴位号
+        /// </summary>
+        /// <seealso cref="System.UInt16"/>
+        /// <remarks></remarks>
+        /// <permission cref="System.Security.PermissionSet">Public Access</permission>
+        [DataMember(), Category("Data"), Description("载具或者料盘的穴位号， ushort 数据类型"), DisplayName("穴位号")]
+        [OrderIndex(200)]
+        public virtual System.UInt16 Slot
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// 二维码1
+        /// </summary>
+        /// <seealso cref="StringMessageContent"/>
+        /// <remarks></remarks>
+        /// <permission cref="System.Security.PermissionSet">Public Access</permission>
+        [DataMember()]
+        [Category("Data"), Description("产品的序列号"), DisplayName("产品序列号")]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        [OrderIndex(205)]
+        [Attr.ReadOnly(true, false)]
+        public virtual StringMessageContent ProductSN
+        {
+            get
+            {
+                return this.mProductSN;
+
+            }
+            set
+            {
+                if (value == null)
+                    throw new ArgumentNullException("object can't be null");
+
+                mProductSN = value;
+
+                if (mProductSN != null)
+                    mProductSN.CheckAndInitialize(this);
+            }
+        }
+        private StringMessageContent mProductSN = new StringMessageContent("PSN", "产品的序列号", EnumCommunicateDataFormat.Default, 30);
+
+        /// <summary>
+        /// 载具、料盘等的序列号
+        /// </summary>
+        /// <seealso cref="StringMessageContent"/>
+        /// <remarks></remarks>
+        /// <permission cref="System.Security.PermissionSet">Public Access</permission>
+        [DataMember()]
+        [Category("Data"), Description("载具、料盘等的序列号"), DisplayName("载具序列号")]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        [OrderIndex(208)]
+        [Attr.ReadOnly(true, false)]
+        public virtual StringMessageContent CarrierSN
+        {
+            get
+            {
+                return this.mCarrierSN;
+            }
+            set
+            {
+                if (value == null)
+                    throw new ArgumentNullException("object can't be null");
+
+                mCarrierSN = value;
+
+                if (mCarrierSN != null)
+                    mCarrierSN.CheckAndInitialize(this);
+            }
+        }
+        private StringMessageContent mCarrierSN = new StringMessageContent("FSN", "载具、料盘等的序列号", EnumCommunicateDataFormat.Default, 30);
+
+        public MacTesterCheckContent()
+        {
+            EnsureArrayObject();
+        }
+        public MacTesterCheckContent(AbstractMessageContentBase other)
+            : this()
+        {
+            this.CopyFrom(other, true);
+        }
+        public override AbstractMessageContentBase Clone()
+        {
+            return new MacTesterCheckContent(this);
+        }
+
+        protected virtual void EnsureArrayObject()
+        {
+            if (this.mCarrierSN == null)
+                this.mCarrierSN = new StringMessageContent("FSN", "载具、料盘等的序列号", EnumCommunicateDataFormat.Default, 30);
+
+            if (this.mProductSN == null)
+                this.mProductSN = new StringMessageContent("PSN", "产品的序列号", EnumCommunicateDataFormat.Default, 30);
+
+            this.mCarrierSN.CheckAndInitialize(this);
+            this.mProductSN.CheckAndInitialize(this);
+        }
+        public override bool CopyFrom(AbstractMessageContentBase obj, bool deepclone)
+        {
+            if (obj == null)
+                return false;
+
+            bool flag = base.CopyFrom(obj, deepclone);
+            if (obj is MacTesterCheckContent)
+            {
+                MacTesterCheckContent tmpObj = obj as MacTesterCheckContent;
+
+                this.Slot = tmpObj.Slot;
+                this.mCarrierSN.CopyFrom(tmpObj.mCarrierSN, deepclone);
+                this.mProductSN.CopyFrom(tmpObj.mProductSN, deepclone);
+            }
+
+            return flag;
+        }
+
+        ///<summary>
+        /// 使用初始值检查并初始化
+        ///</summary>
+        ///<param name="obj_parent">所属父对象</param>
+        public override void CheckAndInitialize(object obj_parent)
+        {
+            base.CheckAndInitialize(obj_parent);
+            EnsureArrayObject();
+        }
+
+        /// <summary>
+        /// feedback that an object property has been changed.
+        /// </summary>
+        /// <param name="oldvalue">old value</param>
+        /// <param name="newvalue">new value</param>
+        /// <param name="propertyName">PropertyName, usually doesn't need to assign, because of CallerMemberName</param>
+        /// <remarks></remarks>
+        /// <permission cref="System.Security.PermissionSet">Public Access</permission>
+        protected override void NotifyPropertyChanged(object oldvalue, object newvalue
+            , [CallerMemberName] string propertyName = "")
+        {
+            if (String.Compare(propertyName, "DataFmt", true) == 0)
+            {
+                if (mCarrierSN != null)
+                    mCarrierSN.DataFmt = this.DataFmt;
+                if (mProductSN != null)
+                    mProductSN.DataFmt = this.DataFmt;
+            }
+
+            base.NotifyPropertyChanged(oldvalue, newvalue, propertyName);
+        }
+
+        #region impl IBinaryEncoder
+        #region Encode
+        /// <remarks></remarks>
+        /// <permission cref="System.Security.PermissionSet">Public Access</permission>
+        public virtual int TryBinaryEncode(byte[] buffer, ref int offset, int length)
+        {
+            int lvActLeng = this.ContentByteCount;
+
+            if (length < lvActLeng)
+                throw new System.OutOfMemoryException(
+                    "Buffer.length:" + length + " smaller than ContentByteCount:" + lvActLeng);
+
+            this.WriteWord(buffer, ref offset, this.Slot);
+            mProductSN.TryBinaryEncode(buffer, ref offset, length);
+            mCarrierSN.TryBinaryEncode(buffer, ref offset, length);
+
+            return lvActLeng;
+        }
+
+        #endregion
+
+        #region Decode
+
+        /// <remarks></remarks>
+        /// <permission cref="System.Security.PermissionSet">Public Access</permission>
+        public virtual int TryBinaryDecode(byte[] buffer, ref int offset, int length)
+        {
+            int lvActLeng = this.ContentByteCount;
+
+            if (length < lvActLeng)
+                throw new System.OutOfMemoryException(
+                    "Buffer.length:" + length + " smaller than ContentByteCount:" + lvActLeng);
+
+            this.Slot = this.ReadWord(buffer, ref offset, length);
+            mProductSN.TryBinaryDecode(buffer, ref offset, length);
+            mCarrierSN.TryBinaryDecode(buffer, ref offset, length);
+
+            return lvActLeng;
+        }
+        #endregion
+        #endregion
+
+        public override string ToString()
+        {
+            return string.Format("{0},{1},{2}", this.Slot, mCarrierSN.ToString(), mProductSN.ToString());
+        }
+    }
+}

@@ -1,0 +1,139 @@
+using Zenteto.CommonModelLibrary.Model;
+using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using System;
+using System.ComponentModel;
+using System.Runtime.Serialization;
+using Zenteto.CommonModelLibrary.Attr;
+using Zenteto.CommonModelLibrary.Users;
+using System.Xml.Serialization;
+
+namespace Zenteto.CommonModelLibrary.Communication.Content
+{
+    [Serializable]
+    [DataContract()]
+    [JsonObject(MemberSerialization.OptOut)]
+    [TypeConverter(typeof(MessageContentTypeConverter))]
+    [DefaultSize((int)DataSize.TYPE_INT16)]
+    public class ResultCodeContent : AbstractMessageContentBase, IBinaryEncoder, IBinaryDecoder
+    {
+        [DataMember]
+        [Category("Design")]
+        [Description("数据长度, 单位为字节")]
+        [DisplayName("StringResources.Language.ContentByteCount")]
+        [XmlAttribute]
+        [JsonIgnore]
+        [OrderIndex(110)]
+        [IntRange(Min = (int)DataSize.TYPE_INT8, Max = (int)DataSize.TYPE_INT16)]
+        [System.ComponentModel.DesignOnly(true)]
+        [Permission(UserRoleTypeEnum.Engineer)]
+        public override int ContentByteCount
+        {
+            get => base.ContentByteCount; set => base.ContentByteCount = value;
+        }
+
+        private ProcessResultCode mValue;
+        
+        [DataMember]
+        [Category("Data")]
+        [Description("产品结果，数值参考附录中的 ProcessResultCode ")]
+        [DisplayName("StringResources.Language.ResultCode")]
+        [XmlAttribute]
+        [XmlIgnore()]
+        [ReadOnly(true, true)]
+        [DefaultSize((int)DataSize.TYPE_INT16)]
+        [OrderIndex(1000)]
+        public virtual ProcessResultCode Value
+        {
+            get
+            {
+                return mValue;
+            }
+            set
+            {
+                if (mValue == value)
+                    return;
+
+                var old = mValue;
+                mValue = value;
+                NotifyPropertyChanged(old, mValue);
+            }
+        }
+
+        public ResultCodeContent():this((ProcessResultCode)0) 
+        {
+        }
+
+        public ResultCodeContent(ProcessResultCode status)
+            :base()
+        {
+            mValue = status;
+        }
+
+        public ResultCodeContent(EnumCommunicateDataFormat data_format):base(data_format)
+        {
+        }
+
+        public ResultCodeContent(string name, string remark, EnumCommunicateDataFormat data_format, int max_data_size):base(name, remark, data_format, max_data_size)
+        {
+        }
+
+        public ResultCodeContent(AbstractMessageContentBase other):base(other)
+        {
+        }
+
+        public override AbstractMessageContentBase Clone()
+        {
+            return new ResultCodeContent(this);
+        }
+
+        public override bool CopyFrom(AbstractMessageContentBase other, bool deepclone)
+        {
+            if (other == null )
+            {
+                return false;
+            }
+
+            if (other is ResultCodeContent)
+            {
+                mValue = (other as ResultCodeContent).mValue;
+            }
+
+            return base.CopyFrom(other, deepclone);
+        }
+
+        public override string ToString()
+        {
+            return string.Format("{0}", Value);
+        }
+
+        #region BinaryDecoderBEncoder
+        public virtual int TryBinaryEncode(byte[] buffer, ref int offset, int length)
+        {
+            var len = ContentByteCount;
+            if (length < len )
+            {
+                throw new System.OutOfMemoryException("Buffer.length:"+length +" smaller than ContentByteCount:"+ len);
+            }
+            if ( len == (int)DataSize.TYPE_INT8)
+                buffer[offset++] = ((byte)Value);
+            else
+                this.WriteWord(buffer, ref offset, (ushort)Value);
+            return len;
+        }
+        public virtual int TryBinaryDecode(byte[] buffer, ref int offset, int length)
+        {
+            int len = ContentByteCount;
+            if (length < len)
+            {
+                throw new System.OutOfMemoryException("Buffer.length:" + length + " smaller than ContentByteCount:" + len);
+            }
+            if (len == (int)DataSize.TYPE_INT8)
+                mValue = (ProcessResultCode)buffer[offset++];
+            else
+                mValue = (ProcessResultCode)this.ReadWord(buffer, ref offset, length);
+
+            return len;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,15 @@
+namespace Zenteto.CommonModelLibrary.Communication
+{
+    /// <summary>
+    /// 转换操作中的 字符串解析规范
+    /// </summary>
+    public interface ICommaDecoder
+    {
+        /// <summary>
+        /// 尝试根据指定的原材料将自身初始化
+        /// </summary>
+        /// <param name="buffer"></param>
+        /// <returns></returns>
+        bool TryCommaDecode(string buffer);
+    }
+}

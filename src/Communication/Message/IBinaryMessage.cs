@@ -1,0 +1,12 @@
+namespace Zenteto.CommonModelLibrary.Communication.Message
+{
+    public interface IBinaryMessage
+    {
+        byte[] Payload
+        { 
+            get;
+        }
+
+        
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zenteto.CommonModelLibrary.Communication.Profile
+{
+    public interface IKeepAliveInterval
+    {
+        uint KeepAliveInterval{ get; }
+    }
+}

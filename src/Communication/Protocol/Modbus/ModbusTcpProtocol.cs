@@ -1,0 +1,215 @@
+namespace Zenteto.CommonModelLibrary.Communication.Protocol.Modbus
+{
+    using Attr;
+    using Zenteto.CommonModelLibrary.Communication.Content;
+    using Zenteto.CommonModelLibrary.Communication.Message;
+    using Zenteto.CommonModelLibrary.Communication.Message.Modbus;
+    using Zenteto.CommonModelLibrary.Communication.Profile;
+    using Zenteto.CommonModelLibrary.Model;
+    using System;
+    using System.ComponentModel;
+    using System.Runtime.InteropServices;
+    using System.Runtime.Serialization;
+    using System.Xml.Serialization;
+
+    [Serializable]
+    [ComVisible(true)]
+    [DataContract]
+    [TypeConverter(typeof(CommunicateProtocolTypeConverter))]
+    public class ModbusTcpProtocol : AbstractProtocolBase, ISplitBufferSize
+    {
+        [DataMember]
+        [XmlAttribute]
+        [OrderIndex(10)]
+        [NotEqual(Value = EnumCommunicationProtocolType.None)]
+        [Category("Design"), Attr.ReadOnly(true, true)]
+        public override EnumCommunicationProtocolType Model { get { return EnumCommunicationProtocolType.ModBusTcp; } }
+
+        [Browsable(false)]
+        public virtual int SplitPacketSize
+        {
+            get { return 250; }
+        }
+
+        [Browsable(false)]
+        public virtual int SplitWritePacketSize
+        {
+            get { return 250; }
+        }
+
+        public ModbusTcpProtocol()
+            : base(EnumCommunicationProtocolType.ModBusTcp, EnumCommunicateDataFormat.NetworkOrder)
+        {
+        }
+
+        public ModbusTcpProtocol(AbstractProtocolBase other)
+            : this()
+        {
+            this.CopyFrom(other, true);
+        }
+
+        public override AbstractProtocolBase Clone()
+        {
+            return new ModbusTcpProtocol(this);
+        }
+
+        protected override AbstractTransferMessageBase doParse(byte[] buffer, int offset, int length, ref int readlength)
+        {
+            int startoffset = offset;
+            ushort seqId = AbstractMessageContentBase.ReadWord(buffer, ref offset, length, this.DataFmt);
+            ushort flag = AbstractMessageContentBase.ReadWord(buffer, ref offset, length, this.DataFmt);
+            ushort protocol = AbstractMessageContentBase.ReadWord(buffer, ref offset, length, this.DataFmt);
+
+            if (protocol + 6 > length)
+            {
+                throw new ArgumentOutOfRangeException("doParse Modbus response error, not enough bytes count:" + length + " < " + (protocol + 6));
+            }
+
+            byte slaveId = buffer[offset++];
+            byte rfnNo = buffer[offset++];
+            AbstractModbusMessage.EnumErrorCode errCode = AbstractModbusMessage.EnumErrorCode.Success;
+
+            if ((rfnNo & 0x80) == 0x80)
+            {
+                errCode = (AbstractModbusMessage.EnumErrorCode)(ushort)(rfnNo - 0x80);
+            }
+
+            AbstractModbusMessage.CommandCode cmd = (AbstractModbusMessage.CommandCode)(byte)(rfnNo & (~0x80));
+
+            if ((byte)cmd < 5)
+            {
+                ResponseReadModbusMessage message = new ResponseReadModbusMessage()
+                {
+                    SequenceID = seqId,
+                    Flag = flag,
+                    DataLength = protocol,
+                    SlaveAddress = slaveId,
+                    ErrorCode = errCode,
+                };
+
+                if (cmd == AbstractModbusMessage.CommandCode.ReadCoil)
+                {
+                    message.PayloadSize = 2;
+                }
+                else
+                {
+                    message.PayloadSize = buffer[offset++];
+                    if (message.PayloadSize == 0)
+                    {
+                        return message;
+                    }
+                }
+
+                if (message.PayloadSize > startoffset + length - offset)
+                {
+                    throw new ArgumentOutOfRangeException("doParse Modbus response error, not enough bytes count:" + (startoffset + length - offset) + " < " + message.PayloadSize);
+                }
+
+                message.Payload = new byte[message.PayloadSize];
+
+                Array.Copy(buffer, offset, message.Payload, 0, message.PayloadSize);
+
+                offset += message.PayloadSize;
+
+                return message;
+            }
+            else if ((byte)cmd <= 16)
+            {
+                return new ResponseWriteModbusMessage()
+                {
+                    SequenceID = seqId,
+                    Flag = flag,
+                    DataLength = protocol,
+                    SlaveAddress = slaveId,
+                    ErrorCode = errCode,
+                    BeginAddress = AbstractMessageContentBase.ReadWord(buffer, ref offset, length, this.DataFmt),
+                    ResponseData = AbstractMessageContentBase.ReadWord(buffer, ref offset, length, this.DataFmt),
+                };
+            }
+
+            throw new NotSupportedException("doParse Modbus response, not support the fuction code:0x" + rfnNo.ToString("X02") + ", seqid:" + seqId);
+        }
+
+        protected override bool doFilter(byte[] buffer, ref int offset, ref int length, out int readlength)
+        {
+            readlength = 0;
+            if (length < 8)
+            {
+                return false;
+            }
+            return base.doFilter(buffer, ref offset, ref length, out readlength);
+        }
+
+        public override int Encode(AbstractTransferMessageBase msg, byte[] buffer, ref int offset, int length)
+        {
+            if (msg is RequestReadModbusMessage)
+            {
+                int oldoffset = offset;
+
+                RequestReadModbusMessage message = msg as RequestReadModbusMessage;
+
+                {
+                    AbstractMessageContentBase.WriteWord(buffer, ref offset, message.SequenceID, this.DataFmt);
+                    AbstractMessageContentBase.WriteWord(buffer, ref offset, message.Flag, this.DataFmt);
+                    AbstractMessageContentBase.WriteWord(buffer, ref offset, message.DataLength, this.DataFmt);
+
+                    buffer[offset++] = message.SlaveAddress;
+                    buffer[offset++] = (byte)(message.Command);
+
+                    AbstractMessageContentBase.WriteWord(buffer, ref offset, message.BeginAddress, this.DataFmt);
+                    AbstractMessageContentBase.WriteWord(buffer, ref offset, message.ReadSize, this.DataFmt);
+
+                    return offset - oldoffset;
+                }
+            }
+            else if (msg is RequestWriteModbusMessage)
+            {
+                int oldoffset = offset;
+
+                RequestWriteModbusMessage message = msg as RequestWriteModbusMessage;
+
+                {
+                    message.DataLength = (ushort)(message.Command == AbstractModbusMessage.CommandCode.WriteCoil ? 6 : 7 + message.Payload.Length);
+                    AbstractMessageContentBase.WriteWord(buffer, ref offset, message.SequenceID, this.DataFmt);
+                    AbstractMessageContentBase.WriteWord(buffer, ref offset, message.Flag, this.DataFmt);
+                    AbstractMessageContentBase.WriteWord(buffer, ref offset, message.DataLength, this.DataFmt);
+
+                    buffer[offset++] = message.SlaveAddress;
+                    buffer[offset++] = (byte)(message.Command);
+
+                    AbstractMessageContentBase.WriteWord(buffer, ref offset, message.BeginAddress, this.DataFmt);
+
+                    if (message.Command == AbstractModbusMessage.CommandCode.WriteCoil)
+                    {
+                        for (int i = 0; i < 2; i++)
+                        {
+                            if (message.Payload == null || i >= message.Payload.Length)
+                            {
+                                buffer[offset++] = 0;
+                            }
+                            else
+                            {
+                                buffer[offset++] = message.Payload[i];
+                            }
+                        }
+                    }
+                    else
+                    {
+                        ushort count = (ushort)(message.Payload.Length / 2);
+                        AbstractMessageContentBase.WriteWord(buffer, ref offset, count, this.DataFmt);
+
+                        buffer[offset++] = (byte)message.Payload.Length;
+
+                        Array.Copy(message.Payload, 0, buffer, offset, message.Payload.Length);
+
+                        offset += message.Payload.Length;
+                    }
+
+                    return offset - oldoffset;
+                }
+            }
+
+            throw new InvalidCastException("message type:" + msg.GetType().FullName + " is not RequestReadModbusMessage and RequestWriteModbusMessage");
+        }
+    }
+}
