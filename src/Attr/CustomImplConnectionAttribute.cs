@@ -1,5 +1,4 @@
 using System;
-using ZentetoLogging;
 
 namespace Zenteto.CommonModelLibrary.Attr
 {

@@ -10,7 +10,6 @@ using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Machine.Data;
 using Zenteto.CommonModelLibrary.Model.Args;
 using Zenteto.CommonModelLibrary.Model.Vision;
-using ZentetoLogging.Utility;
 using Zenteto.CommonModelLibrary.Components;
 using Zenteto.CommonModelLibrary.Base;
 

@@ -11,6 +11,7 @@ using System.Runtime.CompilerServices;
 using Zenteto.CommonModelLibrary.Users;
 using Zenteto.CommonModelLibrary.Utils;
 using System.Xml.Serialization;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Components
 {

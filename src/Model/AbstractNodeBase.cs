@@ -12,8 +12,11 @@ namespace Zenteto.CommonModelLibrary.Model
     using System.Xml.Serialization;
 
     using Zenteto.CommonModelLibrary.Components;
-    using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+    using Newtonsoft.Json;
     using Zenteto.CommonModelLibrary.Model.Args;
+    using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+    using JsonIgnoreAttribute = Newtonsoft.Json.JsonIgnoreAttribute;
+    using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
     /// <summary>
     /// 数据节点基类

@@ -13,6 +13,8 @@ namespace Zenteto.CommonModelLibrary.Model
 
     using Zenteto.CommonModelLibrary.Components;
     using Zenteto.CommonModelLibrary.Model.Args;
+    using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+    using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
     /// <summary>
     /// PLC数据块区域数据结构定义接口

@@ -1,5 +1,4 @@
 using Zenteto.CommonModelLibrary.Attr;
-using Zenteto.CommonModelLibrary.Helper;
 using System;
 
 namespace Zenteto.CommonModelLibrary.Model

@@ -3,7 +3,7 @@ using Zenteto.CommonModelLibrary.Base;
 using Zenteto.CommonModelLibrary.Common;
 using Zenteto.CommonModelLibrary.Components;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Zenteto.CommonModelLibrary.Users;
 using Zenteto.CommonModelLibrary.Utils;
 using Zenteto.Logging;
@@ -18,6 +18,9 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Xml.Serialization;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using JsonIgnoreAttribute = Newtonsoft.Json.JsonIgnoreAttribute;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Content
 {

@@ -1,11 +1,9 @@
 using System;
 using System.Linq;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Model.Common;
 using System.Runtime.Serialization;
 using Zenteto.CommonModelLibrary.Machine;
 using Zenteto.CommonModelLibrary.Common;
-using Zenteto.CommonModelLibrary.Communication.Events.Station;
 using System.Runtime.InteropServices;
 using Zenteto.CommonModelLibrary.Communication.Content.Common;
 using System.Xml.Serialization;
@@ -13,7 +11,10 @@ using System.Drawing.Design;
 using System.Runtime.CompilerServices;
 using Zenteto.CommonModelLibrary.Attr;
 using System.ComponentModel;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using JsonIgnoreAttribute = Newtonsoft.Json.JsonIgnoreAttribute;
+using ReadOnlyAttribute = Zenteto.CommonModelLibrary.Attr.ReadOnlyAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Content
 {

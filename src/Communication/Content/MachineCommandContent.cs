@@ -4,14 +4,17 @@ using System.Linq;
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Common;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Model.Common;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using System.Drawing.Design;
 using Zenteto.CommonModelLibrary.Machine;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using DesignOnlyAttribute = Zenteto.CommonModelLibrary.Attr.DesignOnlyAttribute;
+using JsonIgnoreAttribute = Newtonsoft.Json.JsonIgnoreAttribute;
+using ReadOnlyAttribute = Zenteto.CommonModelLibrary.Attr.ReadOnlyAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Content
 {

@@ -1,11 +1,14 @@
 using Zenteto.CommonModelLibrary.Attr;
-using Zenteto.CommonModelLibrary.Common.Extensions;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
 using System.Xml;
 using System.Xml.Serialization;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using DesignOnlyAttribute = Zenteto.CommonModelLibrary.Attr.DesignOnlyAttribute;
+using JsonIgnoreAttribute = Newtonsoft.Json.JsonIgnoreAttribute;
+using ReadOnlyAttribute = Zenteto.CommonModelLibrary.Attr.ReadOnlyAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Content
 {

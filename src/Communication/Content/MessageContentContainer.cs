@@ -1,5 +1,5 @@
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -8,9 +8,11 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using Zenteto.CommonModelLibrary.Attr;
-using Zenteto.CommonModelLibrary.Models;
 using WGuid = System.Runtime.InteropServices.GuidAttribute;
 using Zenteto.CommonModelLibrary.Common;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using JsonIgnoreAttribute = Newtonsoft.Json.JsonIgnoreAttribute;
+using ReadOnlyAttribute = Zenteto.CommonModelLibrary.Attr.ReadOnlyAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Content
 {

@@ -1,14 +1,17 @@
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Communication.Content.Common;
-using Zenteto.CommonModelLibrary.LanguageResource;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.Runtime.Serialization;
 using System.Runtime.CompilerServices;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using System.Runtime.InteropServices;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using DesignOnlyAttribute = Zenteto.CommonModelLibrary.Attr.DesignOnlyAttribute;
+using JsonIgnoreAttribute = Newtonsoft.Json.JsonIgnoreAttribute;
+using ReadOnlyAttribute = Zenteto.CommonModelLibrary.Attr.ReadOnlyAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Content
 {

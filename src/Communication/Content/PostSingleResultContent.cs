@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Model.Common;
 using System.Runtime.Serialization;
 using Zenteto.CommonModelLibrary.Common;
 using Zenteto.CommonModelLibrary.Communication.Content.Common;
@@ -11,7 +10,11 @@ using Zenteto.CommonModelLibrary.Attr;
 using System.Xml.Serialization;
 using System.Drawing.Design;
 using System.Runtime.CompilerServices;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using DesignOnlyAttribute = Zenteto.CommonModelLibrary.Attr.DesignOnlyAttribute;
+using JsonIgnoreAttribute = Newtonsoft.Json.JsonIgnoreAttribute;
+using ReadOnlyAttribute = Zenteto.CommonModelLibrary.Attr.ReadOnlyAttribute;
 
 
 namespace Zenteto.CommonModelLibrary.Communication.Content

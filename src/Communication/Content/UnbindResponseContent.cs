@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Runtime.CompilerServices;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Zenteto.CommonModelLibrary.Communication.Content;
 using Zenteto.CommonModelLibrary.Communication.Content.Common;
 using Zenteto.CommonModelLibrary.Model;

@@ -7,6 +7,8 @@ using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Base;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Message
 {

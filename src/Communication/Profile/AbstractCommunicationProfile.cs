@@ -2,7 +2,6 @@ using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Base;
 using Zenteto.CommonModelLibrary.Communication.Protocol;
 using Zenteto.CommonModelLibrary.Communication.Protocol.Stream;
-using Zenteto.CommonModelLibrary.Legacy;
 using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Model.Data;
 using Zenteto.CommonModelLibrary.Users;

@@ -1,9 +1,7 @@
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Base;
 using Zenteto.CommonModelLibrary.Components;
-using Zenteto.CommonModelLibrary.Legacy;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Model.Definition;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -11,6 +9,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Timers;
 using System.Xml.Serialization;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Profile
 {

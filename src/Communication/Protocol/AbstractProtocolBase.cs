@@ -18,6 +18,7 @@ using Zenteto.CommonModelLibrary.Communication.Protocol;
 using Zenteto.CommonModelLibrary.Attr;
 using System.Xml.Serialization;
 using System.Reflection;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Protocol
 {

@@ -2,11 +2,9 @@ using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Base;
 using Zenteto.CommonModelLibrary.Communication;
 using Zenteto.CommonModelLibrary.Components;
-using Zenteto.CommonModelLibrary.Interface;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Misc;
 using Zenteto.CommonModelLibrary.Model.Args;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
@@ -15,6 +13,8 @@ using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Xml.Serialization;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Machine.Data
 {

@@ -1,17 +1,16 @@
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Base;
 using Zenteto.CommonModelLibrary.Components;
-using Zenteto.CommonModelLibrary.Interface;
-using Zenteto.CommonModelLibrary.Misc;
 using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Model.Args;
 using Zenteto.CommonModelLibrary.Model.DataStore;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace Zenteto.CommonModelLibrary.Machine.Data
 {

@@ -1,4 +1,3 @@
-using Zenteto.CommonModelLibrary.Misc;
 using System;
 
 namespace Zenteto.CommonModelLibrary.Machine.Data

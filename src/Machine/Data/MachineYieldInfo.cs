@@ -1,12 +1,10 @@
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Base;
 using Zenteto.CommonModelLibrary.Components;
-using Zenteto.CommonModelLibrary.Interface;
-using Zenteto.CommonModelLibrary.Misc;
 using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Model.Args;
 using Zenteto.CommonModelLibrary.Model.DataStore;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

@@ -10,6 +10,7 @@ using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Model.Vision;
 using System.ComponentModel;
 using System.Xml.Serialization;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Machine.Data
 {

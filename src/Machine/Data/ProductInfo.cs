@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 
 using Zenteto.CommonModelLibrary.Model;
 
-using CommonMethod = Zenteto.CommonModelLibrary.Model.CommonMethod;
 
 namespace Zenteto.CommonModelLibrary.Machine.Data
 {

@@ -20,6 +20,7 @@ using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Model.Args;
 using Zenteto.CommonModelLibrary.Utils;
 using Zenteto.Logging;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Machine.TaskFlow
 {

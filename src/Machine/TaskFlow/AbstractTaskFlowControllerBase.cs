@@ -7,10 +7,9 @@ using System.Xml.Serialization;
 using Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module;
 using System.Runtime.InteropServices;
 using Zenteto.CommonModelLibrary.Attr;
-using Zenteto.CommonModelLibrary.Command;
-using Zenteto.CommonModelLibrary.Resource;
 using Zenteto.CommonModelLibrary.Model;
 using Zenteto.Logging;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Machine.TaskFlow
 {

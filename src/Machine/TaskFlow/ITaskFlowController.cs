@@ -1,6 +1,5 @@
 using Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Controller;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Wrapper.Atomic;
 using Microsoft.Win32;
 using System;
 

@@ -20,6 +20,7 @@ using Zenteto.CommonModelLibrary.Model.Data;
 using Zenteto.CommonModelLibrary.Model.Vision;
 using Zenteto.CommonModelLibrary.Plugin.Vision;
 using Zenteto.Logging;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Machine.Vision
 {

@@ -1,5 +1,4 @@
 using System;
-using Zenteto.CommonModelLibrary.Model.Results;
 using Zenteto.CommonModelLibrary.Threading;
 using Zenteto.CommonModelLibrary.Threading.Pools;
 using Zenteto.CommonModelLibrary.Utils;

@@ -3,7 +3,6 @@ using System;
 using System.Threading;
 
 using Zenteto.CommonModelLibrary.Threading;
-using Zenteto.CommonModelLibrary.Model.Results;
 using Zenteto.CommonModelLibrary.Threading.Pools;
 using Zenteto.CommonModelLibrary.Utils;
 using Zenteto.CommonModelLibrary.Communication.Message;

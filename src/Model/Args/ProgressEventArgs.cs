@@ -1,4 +1,3 @@
-using Zenteto.CommonModelLibrary.Ftp;
 
 namespace Zenteto.CommonModelLibrary.Model.Args
 {   

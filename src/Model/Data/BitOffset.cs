@@ -5,6 +5,7 @@ using System.Xml.Serialization;
 using System.Runtime.InteropServices;
 using Zenteto.CommonModelLibrary.Attr;
 using System.ComponentModel;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace Zenteto.CommonModelLibrary.Model.Data
 {

@@ -11,6 +11,8 @@ using Zenteto.CommonModelLibrary.Communication;
 using Zenteto.CommonModelLibrary.Components;
 using System.Runtime.CompilerServices;
 using Zenteto.CommonModelLibrary.Model.Args;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Model.Data
 {

@@ -9,6 +9,8 @@ using Zenteto.CommonModelLibrary.Components;
 using System.Runtime.CompilerServices;
 using Zenteto.CommonModelLibrary.Model.Args;
 using System.Runtime.InteropServices;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Model.Data
 {

@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using Zenteto.CommonModelLibrary.Dapper.Rainbow;
 using Zenteto.CommonModelLibrary.Attr;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Model.Vision
 {

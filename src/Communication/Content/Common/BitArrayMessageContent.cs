@@ -7,12 +7,13 @@ using System.Text;
 using System.Xml.Serialization;
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Zenteto.CommonModelLibrary.Utils;
 using Zenteto.CommonModelLibrary.Language.StringResources;
 using Zenteto.CommonModelLibrary.Users;
 using Zenteto.CommonModelLibrary.Components;
 using System.Runtime.CompilerServices;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Content.Common {
     [Serializable]

@@ -1,6 +1,6 @@
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Zenteto.Logging;
 using System;
 using System.ComponentModel;
@@ -8,6 +8,8 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Content.Common
 {

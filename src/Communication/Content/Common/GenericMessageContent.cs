@@ -1,11 +1,12 @@
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Content.Common
 {

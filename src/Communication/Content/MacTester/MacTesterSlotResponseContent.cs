@@ -1,12 +1,14 @@
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using JsonIgnoreAttribute = Newtonsoft.Json.JsonIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Content.MacTester
 {

@@ -4,7 +4,7 @@ using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Utils;
 using System;
 using System.ComponentModel;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 
@@ -28,7 +28,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Content.MacTester
         [DisplayName("StringResources.Language.ContentByteCount")]
         [Category("Design")]
         [System.Xml.Serialization.XmlAttribute]
-        [Zenteto.CommonModelLibrary.Newtonsoft.Json.JsonIgnore]
+        [Newtonsoft.Json.JsonIgnore]
         [OrderIndex(110)]
         [DefaultSize(0)]
         [Zenteto.CommonModelLibrary.Attr.ReadOnly(true)]

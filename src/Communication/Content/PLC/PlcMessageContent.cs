@@ -4,13 +4,14 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using Zenteto.CommonModelLibrary.Attr;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
 using Zenteto.CommonModelLibrary.Utils;
 using Zenteto.CommonModelLibrary.Communication.Events;
-using Zenteto.CommonModelLibrary.Communication.Content.Plc.UniqueMessages;
 using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Components;
 using Zenteto.Logging;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Content.PLC {
     [Serializable]

@@ -1,15 +1,15 @@
 using System;
 using System.Linq;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Model.Common;
 using System.Runtime.Serialization;
 using Zenteto.CommonModelLibrary.Machine;
 using Zenteto.CommonModelLibrary.Common;
 using System.ComponentModel;
 using Zenteto.CommonModelLibrary.Attr;
-using Zenteto.CommonModelLibrary.Communication.Events.Station;
 using Zenteto.CommonModelLibrary.Communication.Content;
 using System.Xml.Serialization;
+using ReadOnlyAttribute = Zenteto.CommonModelLibrary.Attr.ReadOnlyAttribute;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 
 namespace Zenteto.CommonModelLibrary.Communication.Events.General

@@ -1,11 +1,10 @@
 using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Communication.Message;
-using Zenteto.CommonModelLibrary.Communication.Network;
 using Zenteto.CommonModelLibrary.Common;
 using Zenteto.CommonModelLibrary.Communication.Content;
 using Zenteto.CommonModelLibrary.Communication.Protocol;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
-using Zenteto.CommonModelLibrary.Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Xml;
 using System.Reflection;

@@ -10,7 +10,8 @@ using System.Xml.Serialization;
 using System.Runtime.Serialization;
 using System.Xml.Schema;
 
-using Zenteto.CommonModelLibrary.Newtonsoft.Json;
+using Newtonsoft.Json;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Events.PLC
 {

@@ -5,6 +5,7 @@ using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Attr;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Message.Keyence
 {

@@ -1,6 +1,5 @@
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Communication.Profile.UserCustom;
-using Zenteto.CommonModelLibrary.Legacy;
 using Zenteto.CommonModelLibrary.Model;
 using System;
 using System.ComponentModel;

@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using System.Runtime.Serialization;
 using System.Drawing.Design;
 using Zenteto.CommonModelLibrary.Attr;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Profile.Cnc
 {

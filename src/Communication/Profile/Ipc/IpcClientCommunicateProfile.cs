@@ -3,7 +3,6 @@
 //*************************************************************************
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Communication.Protocol;
-using Zenteto.CommonModelLibrary.Communication.Protocol.Dll;
 using Zenteto.CommonModelLibrary.Communication.Protocol.Stream;
 using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Users;
@@ -16,6 +15,7 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
 using System.Xml.Serialization;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Profile.Ipc
 {

@@ -3,7 +3,6 @@
 //*************************************************************************
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Communication.Protocol;
-using Zenteto.CommonModelLibrary.Communication.Protocol.Dll;
 using Zenteto.CommonModelLibrary.Communication.Protocol.Stream;
 using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Users;
@@ -14,6 +13,8 @@ using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Xml.Serialization;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Profile.Ipc
 {

@@ -9,6 +9,7 @@ using System.Runtime.Serialization;
 using Zenteto.CommonModelLibrary.Users;
 using System.Drawing.Design;
 using Zenteto.CommonModelLibrary.Attr;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Profile.Ipc
 {

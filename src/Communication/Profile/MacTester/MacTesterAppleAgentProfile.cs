@@ -1,6 +1,5 @@
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Communication.Protocol;
-using Zenteto.CommonModelLibrary.Communication.Protocol.Http;
 using Zenteto.CommonModelLibrary.Communication.Protocol.Stream;
 using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Utils;
@@ -8,6 +7,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Profile.MacTester
 {

@@ -8,6 +8,8 @@ using System.Xml;
 using System.Xml.Serialization;
 
 using Zenteto.CommonModelLibrary.Attr;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Profile.MotionCard
 {

@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Base;
 using Zenteto.CommonModelLibrary.Communication.Events;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Profile.MotionCard
 {

@@ -14,6 +14,8 @@ using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Model.Args;
 using Zenteto.CommonModelLibrary.Model.Motion;
 using Zenteto.CommonModelLibrary.Components;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Profile.MotionCard
 {

@@ -5,15 +5,12 @@ using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Serialization.Converter;
-using Zenteto.CommonModelLibrary.Serialization.XmlSerializers;
-using Zenteto.CommonModelLibrary.StringResources;
 using Zenteto.CommonModelLibrary.Utils;
 using System.Xml.Serialization;
 using Zenteto.CommonModelLibrary.Communication.Protocol;
 using Zenteto.CommonModelLibrary.Communication.Profile.UserCustom;
-using Zenteto.CommonModelLibrary.Collections;
 using IEnumerable = System.Collections.IEnumerable;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Profile.Sock
 {

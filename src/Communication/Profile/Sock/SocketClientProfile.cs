@@ -7,9 +7,9 @@ using System.Runtime.Serialization;
 using System.Text;
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.StringResources;
 using Zenteto.CommonModelLibrary.Utils;
 using System.Xml.Serialization;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Profile.Sock
 {

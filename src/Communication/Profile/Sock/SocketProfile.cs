@@ -7,14 +7,11 @@ using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Text;
 using Zenteto.CommonModelLibrary.Attr;
-using Zenteto.CommonModelLibrary.Collections;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.StringResources;
 using Zenteto.CommonModelLibrary.Utils;
 using System.Xml.Serialization;
 using Zenteto.CommonModelLibrary.Users;
-using Zenteto.CommonModelLibrary.Serialization.Converter;
-using Zenteto.CommonModelLibrary.Serialization.XmlSerializers;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Profile.Sock
 {

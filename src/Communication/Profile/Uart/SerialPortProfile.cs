@@ -8,6 +8,7 @@ using System.Text;
 using System.Xml.Serialization;
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Utils;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Profile.Uart
 {

@@ -11,6 +11,7 @@ using Zenteto.CommonModelLibrary.Utils;
 using Zenteto.CommonModelLibrary.Communication.Message;
 using Zenteto.CommonModelLibrary.Communication.Message.Fins;
 using Zenteto.CommonModelLibrary.Communication.Profile;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Protocol.Fins
 {

@@ -12,6 +12,7 @@ using Zenteto.CommonModelLibrary.Utils;
 using Zenteto.CommonModelLibrary.Communication.Message;
 using Zenteto.CommonModelLibrary.Communication.Protocol;
 using Zenteto.CommonModelLibrary.Communication.Message.Keyence;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Protocol.Keyence
 {

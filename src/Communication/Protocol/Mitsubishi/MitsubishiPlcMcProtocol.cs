@@ -13,6 +13,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Mitsubishi
     using System.Runtime.InteropServices;
     using System.Runtime.Serialization;
     using System.Xml.Serialization;
+    using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
     [Serializable]
     [ComVisible(true)]

@@ -12,6 +12,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Modbus
     using System.Runtime.InteropServices;
     using System.Runtime.Serialization;
     using System.Xml.Serialization;
+    using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
     [Serializable]
     [ComVisible(true)]

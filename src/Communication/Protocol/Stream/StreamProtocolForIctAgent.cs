@@ -1,7 +1,6 @@
 using Zenteto.CommonModelLibrary.Communication.Content;
 using Zenteto.CommonModelLibrary.Communication.Message;
 using Zenteto.CommonModelLibrary.Communication.Message.MacTester;
-using Zenteto.CommonModelLibrary.Communication.Message.Stream;
 using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Utils;
 using Zenteto.Logging;

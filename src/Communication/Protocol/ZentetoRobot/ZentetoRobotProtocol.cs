@@ -12,6 +12,7 @@ using Zenteto.CommonModelLibrary.Machine;
 using Zenteto.CommonModelLibrary.Communication.Message;
 using Zenteto.CommonModelLibrary.Communication.Message.ZentetoRobot;
 using Zenteto.CommonModelLibrary.Communication.Protocol.Stream;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace Zenteto.CommonModelLibrary.Communication.Protocol.ZentetoRobot
 {

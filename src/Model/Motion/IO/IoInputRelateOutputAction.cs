@@ -11,6 +11,7 @@ using Zenteto.CommonModelLibrary.Components;
 using Zenteto.CommonModelLibrary.Model.Args;
 using System.Runtime.CompilerServices;
 using Zenteto.CommonModelLibrary.Base;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Model.Motion.IO
 {

@@ -16,6 +16,7 @@ using Zenteto.CommonModelLibrary.Components;
 using Zenteto.CommonModelLibrary.Model.Args;
 using Zenteto.CommonModelLibrary.Base;
 using System.Runtime.CompilerServices;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Model.Motion.Motor
 {

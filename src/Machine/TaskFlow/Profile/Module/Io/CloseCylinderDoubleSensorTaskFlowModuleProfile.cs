@@ -5,12 +5,9 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
     using System.Runtime.InteropServices;
     using System.Runtime.Serialization;
     using Zenteto.CommonModelLibrary.Attr;
-    using Zenteto.CommonModelLibrary.Machine.TaskFlow.Module;
-    using Zenteto.CommonModelLibrary.Machine.TaskFlow.Module.Io.Cylinder;
     using Zenteto.CommonModelLibrary.Model;
     using Zenteto.Logging;
     using System.Drawing.Design;
-    using Zenteto.Logging.LibLog;
 
     /// <summary>
     /// 描述 : 气缸模块

@@ -6,7 +6,6 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
     using System.Runtime.InteropServices;
     using System.Runtime.Serialization;
     using Zenteto.CommonModelLibrary.Attr;
-    using Zenteto.CommonModelLibrary.Machine.TaskFlow.Module.Io.Cylinder;
     using Zenteto.CommonModelLibrary.Model;
 
     /// <summary>

@@ -7,13 +7,10 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
     using System.Runtime.Serialization;
     using System.Xml.Serialization;
     using Zenteto.CommonModelLibrary.Attr;
-    using Zenteto.CommonModelLibrary.Machine.TaskFlow.Module;
-    using Zenteto.CommonModelLibrary.Machine.TaskFlow.Module.Io;
     using Zenteto.CommonModelLibrary.Model;
     using Zenteto.CommonModelLibrary.Model.Motion;
-    using Zenteto.CommonModelLibrary.Model.Parameter;
     using Zenteto.Logging;
-    using Zenteto.Logging.LibLog;
+    using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
     [Serializable]
     [System.ComponentModel.Description("IO输入点位")]

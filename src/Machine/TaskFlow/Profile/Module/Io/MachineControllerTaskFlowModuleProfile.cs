@@ -9,6 +9,7 @@ using Zenteto.CommonModelLibrary.Model.Motion;
 using Zenteto.CommonModelLibrary.Model.Motion.IO;
 using Zenteto.Logging;
 using DescriptionAttribute = Zenteto.CommonModelLibrary.Attr.DescriptionAttribute;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 
 namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io

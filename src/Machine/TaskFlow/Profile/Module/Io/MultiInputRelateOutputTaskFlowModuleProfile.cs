@@ -7,6 +7,7 @@ using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Model.Motion.IO;
 using DescriptionAttribute = Zenteto.CommonModelLibrary.Attr.DescriptionAttribute;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 
 namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io

@@ -2,7 +2,6 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Motor
 {
     using System.Collections.Generic;
     using Zenteto.CommonModelLibrary.Attr;
-    using Zenteto.CommonModelLibrary.Machine.TaskFlow.Module.Motor;
     using Zenteto.CommonModelLibrary.Model;
     using Zenteto.CommonModelLibrary.Model.Data;
     using System;

@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Model;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Vision
 {

@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Model.Vision;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Vision
 {

@@ -1,5 +1,4 @@
 using Zenteto.CommonModelLibrary.Attr;
-using Zenteto.CommonModelLibrary.Machine.TaskFlow.Module.Vision;
 using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
