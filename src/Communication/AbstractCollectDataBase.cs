@@ -7,6 +7,7 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
 using Zenteto.CommonModelLibrary.Model;
+using Zenteto.CommonModelLibrary.Machine;
 using Zenteto.CommonModelLibrary.Machine.Data;
 using Zenteto.CommonModelLibrary.Model.Args;
 using Zenteto.CommonModelLibrary.Model.Vision;

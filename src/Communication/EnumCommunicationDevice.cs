@@ -44,5 +44,13 @@ namespace Zenteto.CommonModelLibrary.Communication
         AGV             = 17,
         Midi            = 18,
         CustomDevice    = 19,
+        /// <summary>
+        /// HTTP/FTP 客户端
+        /// </summary>
+        HTTP            = 20,
+        /// <summary>
+        /// Web 服务端
+        /// </summary>
+        Web             = 21,
     }
 }

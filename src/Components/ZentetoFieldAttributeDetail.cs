@@ -15,6 +15,7 @@ using System.Runtime.Serialization;
 using System.Resources;
 using Zenteto.CommonModelLibrary.Users;
 using Zenteto.CommonModelLibrary.Utils;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Components

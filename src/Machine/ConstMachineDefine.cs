@@ -29,6 +29,11 @@ namespace Zenteto.CommonModelLibrary.Machine
 
 
         public const string INVALID_SN_CODE = "ERROR";
+
+        /// <summary>料盘空穴位的标记(不是合法的序列号)</summary>
+        public const string TRAY_EMPTY_MARK = "EMPTY";
+        /// <summary>料盘NG穴位的标记(不是合法的序列号)</summary>
+        public const string TRAY_NG_MARK = "NG";
         public const int INVALID_TRACE_ID = 0;
         public const int INVALID_SECTION_ID = 0;  // 모듈 구분의 고유 번호 0.
         public const int INVALID_MACHINE_ID = 0;  // 모듈간 구분의 고유 번호 0.

@@ -113,6 +113,8 @@ namespace Zenteto.CommonModelLibrary.Model
         WM_UPDATE_RUNNING_DURATION = 0x0000011C,
         /// <summary>加载主视图窗口事件</summary>
         WM_MAINVIEW_LOADED = 0x0000011D,
+        /// <summary>用户信息发生改变(内部消息, 同步各模块的当前用户)</summary>
+        PRIVATE_USER_CHANGED = 0x0000011E,
 
         // 连接
         /// <summary>数据连接消息起始编码</summary>

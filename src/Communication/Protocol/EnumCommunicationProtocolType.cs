@@ -21,6 +21,12 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol
         /// Robot 原生协议DO ==> 就是一连串DO ByteBinary.ToString() == DO
         /// </summary>
         ZentetoRobot = 3,
+
+        /// <summary>
+        /// TCP客户端数据流(未指定数据格式)
+        /// </summary>
+        TcpClient = 4,
+
         /// <summary>
         /// 支持OPC协议
         /// </summary>
@@ -93,6 +99,11 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol
         // 赛为吉象
         Sygole =62,
         #endregion
+
+        /// <summary>
+        /// CNC协议的起始值(保留), 也是设备厂商私有PLC协议的上限
+        /// </summary>
+        ReservedForCNC = 63,
 
     }
 }

@@ -85,11 +85,9 @@ namespace Zenteto.CommonModelLibrary.Machine.LogicTrace
                     }
                 }
 
-                FixtureInfo info = new FixtureInfo()
+                FixtureInfo info = new FixtureInfo(sn, max_slot_count)
                 {
-                    SerialNumber = sn,
                     CheckInTimeTicks = ConstMachineDefine.GetTimeTicks(),
-                    MaxSlotCount = max_slot_count,
                 };
 
                 mFixtureList.AddLast(info);

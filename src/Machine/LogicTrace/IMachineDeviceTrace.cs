@@ -17,4 +17,19 @@ namespace Zenteto.CommonModelLibrary.Machine.LogicTrace
     /// <param name="ex"></param>
     public delegate void NotifyDisconnected(IMachineDeviceTrace device_tracer, Exception ex);
 
+    /// <summary>
+    /// 机台设备的追踪器: 一个通讯设备在机台逻辑中的代理, 连接和断开时发出通知
+    /// </summary>
+    public interface IMachineDeviceTrace
+    {
+        /// <summary>
+        /// 连接成功后触发
+        /// </summary>
+        event NotifyConnected OnConnected;
+
+        /// <summary>
+        /// 关闭之前触发
+        /// </summary>
+        event NotifyDisconnected OnDisconnected;
+    }
 }

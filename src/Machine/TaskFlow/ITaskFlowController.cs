@@ -1,3 +1,4 @@
+using Zenteto.CommonModelLibrary.Base;
 using Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Controller;
 using Zenteto.CommonModelLibrary.Model;
 using Microsoft.Win32;

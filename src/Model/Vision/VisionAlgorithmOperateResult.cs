@@ -78,7 +78,7 @@ namespace Zenteto.CommonModelLibrary.Model.Vision
 
         public bool IsSuccess { get { return ResultCode == ProcessResultCode.Pass ? true : false; } }
 
-        public bool IsUnkown { get { return ResultCode == ProcessResultCode.Unknown ? true : false; } }
+        public bool IsUnkown { get { return ResultCode == ProcessResultCode.Unkown ? true : false; } }
 
         public override void CopyFrom(AbstractDataStoreBase obj, bool deepclone)
         {
@@ -114,7 +114,7 @@ namespace Zenteto.CommonModelLibrary.Model.Vision
 
         public virtual void DisposeDeep()
         {
-            Image disposedimg = null;
+            System.Drawing.Image disposedimg = null;
             if (this is IVisionAlgorithmOperateResultImage) disposedimg = (this as IVisionAlgorithmOperateResultImage).Image;
             Dispose();
             if (null != disposedimg) try { disposedimg.Dispose(); } catch (Exception) { }

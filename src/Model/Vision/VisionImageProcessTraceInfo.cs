@@ -65,7 +65,7 @@ namespace Zenteto.CommonModelLibrary.Model.Vision
         /// <summary>
         /// 上站结果
         /// </summary>
-        public virtual ProcessResultCode PrevStationResultCode { get; set; } = ProcessResultCode.Unknown;
+        public virtual ProcessResultCode PrevStationResultCode { get; set; } = ProcessResultCode.Unkown;
 
         /// <summary>
         /// 相机拍照UTC时间
@@ -98,7 +98,7 @@ namespace Zenteto.CommonModelLibrary.Model.Vision
 
         public virtual long RunDurationTime { get; set; } = 0;
 
-        public virtual ProcessResultCode ResultCode { get; set; } = ProcessResultCode.Unknown;
+        public virtual ProcessResultCode ResultCode { get; set; } = ProcessResultCode.Unkown;
 
         public virtual string ResultRemark { get; set; } = string.Empty;
 

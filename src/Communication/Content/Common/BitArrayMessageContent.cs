@@ -9,7 +9,7 @@ using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Model;
 using Newtonsoft.Json;
 using Zenteto.CommonModelLibrary.Utils;
-using Zenteto.CommonModelLibrary.Language.StringResources;
+using Zenteto.CommonModelLibrary.Language;
 using Zenteto.CommonModelLibrary.Users;
 using Zenteto.CommonModelLibrary.Components;
 using System.Runtime.CompilerServices;

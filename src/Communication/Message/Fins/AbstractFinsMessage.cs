@@ -202,6 +202,28 @@ namespace Zenteto.CommonModelLibrary.Communication.Message.Fins
 
 
 
+        /// <summary>
+        /// 编码: FINS/TCP 头部(无数据), 子类重载以写入数据
+        /// </summary>
+        public virtual int TryBinaryEncode(byte[] buffer, ref int offset, int length)
+        {
+            return FixHeader(buffer, ref offset, 8);
+        }
+
+        /// <summary>
+        /// 解析: FINS/TCP 头部的命令和错误代码, 子类重载以读取数据
+        /// </summary>
+        public virtual int TryBinaryDecode(byte[] buffer, ref int offset, int length)
+        {
+            int start = offset;
+            offset += 8;
+            this.Command = (CommandCode)NetworkBitConverter.ToInt32(buffer, offset);
+            offset += 4;
+            this.ErrorCode = (uint)NetworkBitConverter.ToInt32(buffer, offset);
+            offset += 4;
+            return offset - start;
+        }
+
         public void SetConnectionAddress(ISocketConnection conn)
         {
             //客户端发送前，进行Iep的设定

@@ -23,7 +23,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Profile.Audio
         }
 
         public MidiOutputProfile(string name)
-            : this(name, EnumCommunicationDevice.MIDIOutput)
+            : this(name, EnumCommunicationDevice.Midi)
         {
 
         }

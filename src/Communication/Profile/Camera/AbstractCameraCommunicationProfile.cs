@@ -189,7 +189,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Profile.Camera
         /// 主构造函数
         /// </summary>
         public AbstractCameraCommunicationProfile(string name)
-            : base(name, EnumCommunicationDevice.AoiCamera)
+            : base(name, EnumCommunicationDevice.Camera)
         {
             // 设置默认值
             mCameraModel = string.Empty;

@@ -78,7 +78,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Profile.Camera
         /// </summary>
         /// <param name="name"></param>
         public VisionProCameraToolCommunicationProfile(string name)
-            : base(name, EnumCommunicationDevice.AoiCamera)
+            : base(name, EnumCommunicationDevice.Camera)
         {
         }
 

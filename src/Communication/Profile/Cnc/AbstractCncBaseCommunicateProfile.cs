@@ -109,7 +109,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Profile.Cnc
         }
 
         public AbstractCncBaseCommunicateProfile(string name)
-            : base(name, EnumCommunicationDevice.Cnc)
+            : base(name, EnumCommunicationDevice.CNC)
         {
         }
 

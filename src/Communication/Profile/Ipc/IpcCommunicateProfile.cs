@@ -81,7 +81,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Profile.Ipc
         /// <param name="name">监听名字</param>
         /// <param name="port">监听的端口</param>
         public IpcCommunicateProfile(string name, int port = DEFAULT_LISTEN_PORT)
-            : base(name, EnumCommunicationDevice.Ipc)
+            : base(name, EnumCommunicationDevice.IPC)
         {
             this.mPort =port;
         }

@@ -30,7 +30,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Profile.MacTester
         { }
 
         public MacTesterAgentBaseProfile(string name)
-            : this(name, EnumCommunicationDevice.MacTester)
+            : this(name, EnumCommunicationDevice.MacMini)
         {
 
         }

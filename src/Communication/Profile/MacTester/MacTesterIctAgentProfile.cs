@@ -57,7 +57,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Profile.MacTester
         { }
 
         public MacTesterIctAgentProfile(string name)
-            : base(name, EnumCommunicationDevice.MacTester, new StreamProtocolForIctAgent())
+            : base(name, EnumCommunicationDevice.MacMini, new StreamProtocolForIctAgent())
         {
            
         }

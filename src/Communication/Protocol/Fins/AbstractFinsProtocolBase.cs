@@ -66,7 +66,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Fins
         }
 
         public AbstractFinsProtocolBase()
-            : base(EnumCommunicationProtocolType.Fins_TCP)
+            : base(EnumCommunicationProtocolType.FinsTcp)
         {
         }
 

@@ -33,7 +33,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Fins
         private byte SA1=0;
 
         public FinsTcpProtocol()
-            : base(EnumCommunicationProtocolType.FINS_TCP)
+            : base(EnumCommunicationProtocolType.FinsTcp)
         {
             this.mLastSendSeqID = 0;
         }
@@ -113,7 +113,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Fins
 
             try
             {
-                if (signcmd == (int)AbstractFinsMessage.CommandCode.DataFrameTransfer)
+                if (signcmd == (int)AbstractFinsMessage.CommandCode.DataFrame)
                 {
 
                     msg = new FinsTcpDataFrameMessage(buffer, offset, msg_data_length - 8);

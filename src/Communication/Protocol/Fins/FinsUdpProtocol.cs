@@ -32,7 +32,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Fins
 
 
         public FinsUdpProtocol()
-            : base(EnumCommunicationProtocolType.FINS_UDP)
+            : base(EnumCommunicationProtocolType.FinsUdp)
         {
             this.mLastSendSeqID = 0;
         }

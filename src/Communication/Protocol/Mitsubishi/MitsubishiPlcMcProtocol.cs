@@ -98,7 +98,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Mitsubishi
         }
         private byte mPlcStationID;
 
-        public MitsubishiPlcMcProtocol() : base(EnumCommunicationProtocolType.MitsubishiPlcMc, EnumCommunicateDataFormat.Default, EnumDeviceVendorType.Mitsubishi)
+        public MitsubishiPlcMcProtocol() : base(EnumCommunicationProtocolType.Mitsubishi, EnumCommunicateDataFormat.Default, EnumDeviceVendorType.Mitsubishi)
         {
         }
 
