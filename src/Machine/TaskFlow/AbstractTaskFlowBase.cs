@@ -92,7 +92,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow
             }
             if (this.mAutoSerializedObject == null)
             {
-                FieldInfo fi = GetType().GetField("mAutoSerializedObject", BindingFlags.NonPublic | BindingFlags.Instance);
+                FieldInfo fi = typeof(AbstractTaskFlowBase).GetField("mAutoSerializedObject", BindingFlags.NonPublic | BindingFlags.Instance);
                 fi.SetValue(this, new Dictionary<string, object>());
             }
         }

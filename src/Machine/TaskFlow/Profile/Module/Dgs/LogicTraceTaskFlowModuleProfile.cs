@@ -158,11 +158,12 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Dgs
             base.CheckAndChangeDeviceName(old_name, new_name);
             if (!string.IsNullOrEmpty(this.mAttachDeviceName))
             {
-                string oldchsname = old_name + ",";
-                if (this.mAttachDeviceName.Contains(oldchsname))
+                string[] names = this.mAttachDeviceName.Split(',');
+                for (int i = 0; i < names.Length; i++)
                 {
-                    this.mAttachDeviceName = this.mAttachDeviceName.Replace(oldchsname, new_name + ",");
+                    if (names[i] == old_name) names[i] = new_name;
                 }
+                this.mAttachDeviceName = string.Join(",", names);
             }
         }
     }

@@ -182,6 +182,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Vision
             {
                 var profile = obj as LocationTaskFlowModuleProfile;
                 this.mProcessImageToolName = profile.mProcessImageToolName;
+                this.mRobotDeviceName = profile.mRobotDeviceName;
                 CameraReferenceRobot.Clear();
 
                 if (deepclone)
