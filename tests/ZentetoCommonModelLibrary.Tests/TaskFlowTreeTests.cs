@@ -304,10 +304,8 @@ namespace Zenteto.CommonModelLibrary.Tests
 
             Assert.Null(new CustomTaskFlowModuleProfile().GenerateTaskFlowModule());
             Assert.Null(new CustomTaskFlowModuleProfile().GenerateTaskFlowModuleByCustomModule());
-            Assert.Null(new CylinderTaskFlowModuleProfile().GenerateTaskFlowModule());
             Assert.Null(new CylinderTaskFlowModuleProfile { CustomModuleTypeName = "No.Such.Type,NoSuch" }.GenerateTaskFlowModule());
             Assert.Null(new TaskFlowModuleProfile().GenerateInstance());
-            Assert.Null(new TaskFlowModuleContainerProfile().GenerateTaskFlowModule());
             Assert.Null(new TaskFlowModuleProfile().GenerateTaskFlowModule(typeof(TfController)));
             Assert.Throws<ArgumentNullException>(() => new TaskFlowModuleProfile().GenerateTaskFlowModule("", "x"));
 

@@ -111,15 +111,14 @@ namespace Zenteto.CommonModelLibrary.Tests
                 {
                     int n = Interlocked.Increment(ref inside);
                     lock (a) max = Math.Max(max, n);
-                    Thread.Sleep(150);
+                    Thread.Sleep(300);
                     Interlocked.Decrement(ref inside);
                     return VisionAlgorithmOperateResult.CreateSuccessResult();
                 };
                 var t1 = new Thread(() => a.Run("1", null, null));
                 var t2 = new Thread(() => a.Run("2", null, null));
                 t1.Start(); t2.Start();
-                Thread.Sleep(50);
-                Assert.True(a.IsRunning);
+                Assert.True(SpinWait.SpinUntil(() => a.IsRunning, 2000));
                 Assert.False(a.WaitingForIdle(10));
                 t1.Join(); t2.Join();
                 Assert.True(a.WaitingForIdle(0));
