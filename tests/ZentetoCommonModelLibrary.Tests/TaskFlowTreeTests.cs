@@ -320,15 +320,23 @@ namespace Zenteto.CommonModelLibrary.Tests
         [Fact]
         public void RegistriesFindTheCallersTypes()
         {
-            SerializerHelper.InitAssemblyClazz(typeof(TfModule).Assembly);
-            Assert.Same(typeof(TfModule), TaskFlowModuleTypeConverterManager.Instance().GetByName("tfmodule"));
-            Assert.Same(typeof(TfController), TaskFlowControllerTypeConverterManager.Instance().GetByFullName(typeof(TfController).FullName));
-            Assert.Same(typeof(TfProfile), Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.TaskFlowProfileTypeConverterManager.Instance().GetByName("TfProfile"));
-            Assert.Same(typeof(CylinderTaskFlowModuleProfile), Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.TaskFlowProfileTypeConverterManager.Instance().GetByName("CylinderTaskFlowModuleProfile"));
-            Assert.Same(typeof(TfAlgo), Zenteto.CommonModelLibrary.Machine.Vision.VisionAlgorithmModuleTypeConverterManager.Instance().GetByName("TfAlgo"));
-            Assert.Same(typeof(TfAlgoProfile), Zenteto.CommonModelLibrary.Machine.Vision.Profile.VisionAlgorithmModuleProfileTypeConverterManager.Instance().GetByName("TfAlgoProfile"));
-            Assert.Null(TaskFlowModuleTypeConverterManager.Instance().GetByName("AbstractTaskFlowModuleBase"));
-            Assert.Null(TaskFlowModuleTypeConverterManager.Instance().GetByName("TfController"));
+            var before = SerializerHelper.DumpSerializerClazz();
+            try
+            {
+                SerializerHelper.InitAssemblyClazz(typeof(TfModule).Assembly);
+                Assert.Same(typeof(TfModule), TaskFlowModuleTypeConverterManager.Instance().GetByName("tfmodule"));
+                Assert.Same(typeof(TfController), TaskFlowControllerTypeConverterManager.Instance().GetByFullName(typeof(TfController).FullName));
+                Assert.Same(typeof(TfProfile), Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.TaskFlowProfileTypeConverterManager.Instance().GetByName("TfProfile"));
+                Assert.Same(typeof(CylinderTaskFlowModuleProfile), Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.TaskFlowProfileTypeConverterManager.Instance().GetByName("CylinderTaskFlowModuleProfile"));
+                Assert.Same(typeof(TfAlgo), Zenteto.CommonModelLibrary.Machine.Vision.VisionAlgorithmModuleTypeConverterManager.Instance().GetByName("TfAlgo"));
+                Assert.Same(typeof(TfAlgoProfile), Zenteto.CommonModelLibrary.Machine.Vision.Profile.VisionAlgorithmModuleProfileTypeConverterManager.Instance().GetByName("TfAlgoProfile"));
+                Assert.Null(TaskFlowModuleTypeConverterManager.Instance().GetByName("AbstractTaskFlowModuleBase"));
+                Assert.Null(TaskFlowModuleTypeConverterManager.Instance().GetByName("TfController"));
+            }
+            finally
+            {
+                foreach (var t in SerializerHelper.DumpSerializerClazz().Except(before)) SerializerHelper.RemoveCustomSerializerClazz(t);
+            }
         }
     }
 }
