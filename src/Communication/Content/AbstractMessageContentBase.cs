@@ -429,7 +429,9 @@ namespace Zenteto.CommonModelLibrary.Communication.Content
             foreach (var pd in tmplist)
             {
                 if (idx >= items.Length) break;
-                pd.Value = Convert.ChangeType(items[idx++], pd.PropertyType);
+                string text = items[idx++].Trim();
+                if (!pd.GetPropertyInfo().CanWrite) continue;
+                pd.Value = pd.PropertyType.IsEnum ? Enum.Parse(pd.PropertyType, text) : Convert.ChangeType(text, pd.PropertyType);
             }
             return true;
         }
@@ -1253,7 +1255,6 @@ namespace Zenteto.CommonModelLibrary.Communication.Content
                 if (validCount % 2 > 0)
                 {
                     sb.Append(' ').Append(chs[validCount - 1]);
-                    data_size--;
                 }
                 if (data_size > sb.Length)
                     sb.Append(' ', data_size - sb.Length);
