@@ -31,7 +31,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Content.PLC {
             : base(data_format) {
             this.SequenceID = 0;
             this.mEventCode = CommunicateEventCode.None;
-            this.mValue = new ResultCodeContent();
+            this.mValue = new ResultCodeContent(data_format);
             this.mValue.CheckAndInitialize(this);
             this.LastDecodeTimeTicks = 0;
             this.LastEncodeTimeTicks = 0;
@@ -265,12 +265,16 @@ namespace Zenteto.CommonModelLibrary.Communication.Content.PLC {
             set {
                 if (mValue == null || value == null || !value.GetType().Equals(mValue.GetType())) {
                     mValue = value;
-                    if (mValue != null)
+                    if (mValue != null) {
+                        mValue.DataFmt = this.DataFmt;
                         mValue.CheckAndInitialize(this);
+                    }
                     return;
                 }
-                if (mValue != null)
+                if (mValue != null) {
                     mValue.CopyFrom(value, false);
+                    mValue.DataFmt = this.DataFmt;
+                }
             }
         }
         #endregion

@@ -170,7 +170,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Events.PLC
         protected override void NotifyPropertyChanged(object oldvalue, object newvalue, [CallerMemberName] string propertyName = "")
         {
             base.NotifyPropertyChanged(oldvalue, newvalue, propertyName);
-            if (string.Compare("EventCode", propertyName, true) == 0)
+            if (string.Compare("DataFmt", propertyName, true) == 0)
             {
                 foreach (PlcStationEventMessage o in Events)
                 {

@@ -45,6 +45,10 @@ namespace Zenteto.CommonModelLibrary.Communication.Events.PLC
                 {
                     var old = mDataFmt;
                     mDataFmt = value;
+                    if (mReqContent != null)
+                        mReqContent.DataFmt = value;
+                    if (mRespContent != null)
+                        mRespContent.DataFmt = value;
                     NotifyPropertyChanged(old, value, "DataFmt");
                 }
             }
@@ -189,7 +193,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Events.PLC
                     }
                     else
                     {
-                        mReqContent = new PlcMessageContent();
+                        mReqContent = new PlcMessageContent { EventCode = EventCode, DataFmt = mDataFmt };
                         if (EventCode != CommunicateEventCode.None)
                         {
                             mReqContent.Value = UserClazzTypeManager<MessageContentTypeConverterManager, AbstractMessageContentBase>.Instance().CreateRequestMessage(EventCode);
@@ -202,7 +206,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Events.PLC
                     }
                     else
                     {
-                        mRespContent = new PlcMessageContent();
+                        mRespContent = new PlcMessageContent { EventCode = EventCode, DataFmt = mDataFmt };
                         if (EventCode != CommunicateEventCode.None)
                         {
                             mRespContent.Value = UserClazzTypeManager<MessageContentTypeConverterManager, AbstractMessageContentBase>.Instance().CreateResponseMessage(EventCode);
@@ -261,7 +265,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Events.PLC
             //新建对象
             if (mReqContent == null)
             {
-                mReqContent = new PlcMessageContent();
+                mReqContent = new PlcMessageContent { EventCode = EventCode, DataFmt = mDataFmt };
                 if (EventCode != CommunicateEventCode.None)
                 {
                     mReqContent.Value = UserClazzTypeManager<MessageContentTypeConverterManager, AbstractMessageContentBase>.Instance().CreateRequestMessage(EventCode);
@@ -270,7 +274,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Events.PLC
             mReqContent.CheckAndInitialize(this);
             if (mRespContent == null)
             {
-                mRespContent = new PlcMessageContent();
+                mRespContent = new PlcMessageContent { EventCode = EventCode, DataFmt = mDataFmt };
                 if (EventCode != CommunicateEventCode.None)
                 {
                     mRespContent.Value = UserClazzTypeManager<MessageContentTypeConverterManager, AbstractMessageContentBase>.Instance().CreateResponseMessage(EventCode);
