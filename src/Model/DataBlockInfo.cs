@@ -273,7 +273,7 @@ namespace Zenteto.CommonModelLibrary.Model
         /// <returns></returns>
         public virtual bool IsInside(ushort addr)
         {
-            if (addr >= this.BeginAddress && addr <= this.BeginAddress + this.WordCount())
+            if (addr >= this.BeginAddress && addr < this.BeginAddress + this.WordCount())
                 return true;
             return false;
         }

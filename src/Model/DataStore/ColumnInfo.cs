@@ -72,6 +72,7 @@ namespace Zenteto.CommonModelLibrary.Model.DataStore
                     Keys = (DbOptionsKeys)Enum.Parse(typeof(DbOptionsKeys), arrs[1].Trim()),
                     ColumnType = (DbType)Enum.Parse(typeof(DbType), arrs[2].Trim()),
                     MaxLength = int.Parse(arrs[3].Trim()),
+                    DefaultValue = arrs.Length > 4 ? string.Join(",", arrs, 4, arrs.Length - 4) : null,
                 };
             }
         }

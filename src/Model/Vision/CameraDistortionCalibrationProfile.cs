@@ -98,7 +98,7 @@ namespace Zenteto.CommonModelLibrary.Model.Vision
         public override INodeCloneAble Clone()
         {
             var result = new CameraDistortionCalibrationProfile();
-            result.CopyFrom(this);
+            result.CopyFrom(this, true);
             return result;
         }
     }

@@ -209,7 +209,7 @@ namespace Zenteto.CommonModelLibrary.Model.Vision
         public override INodeCloneAble Clone()
         {
             var result = new CameraNPointCalibrationProfile();
-            result.CopyFrom(this);
+            result.CopyFrom(this, true);
             return result;
         }
         public override void CheckAndInitialize(object obj_parent)

@@ -141,7 +141,7 @@ namespace Zenteto.CommonModelLibrary.Model.Vision
         public override INodeCloneAble Clone()
         {
             var result = new CameraReferenceRobotPointProfile();
-            result.CopyFrom(this);
+            result.CopyFrom(this, true);
             return result;
         }
 

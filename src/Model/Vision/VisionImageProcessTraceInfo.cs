@@ -27,7 +27,7 @@ namespace Zenteto.CommonModelLibrary.Model.Vision
             {
                 EnumVisionModuleRunParameter maxsupport = AbstractVisionAlgorithmModuleBase.MaxSupportExposureValue();
                 RunParameter = (EnumVisionModuleRunParameter)((ulong)RunParameter & ~((ulong)maxsupport));
-                if (value < 5 && value > 0)
+                if (value < 8 && value > 0)
                 {
                     RunParameter = (EnumVisionModuleRunParameter)((ulong)RunParameter | ((ulong)1<<(value -1)));
                 }
