@@ -331,10 +331,6 @@ namespace Zenteto.CommonModelLibrary.Model.MacTester
             if (this.ResultCode == EnumMacTesterResultCode.Pass)
             {
                 this.MachineOutputCount += 1;
-                if (this.MachineInputCount > 0)
-                {
-                    this.MachineYield = this.MachineOutputCount / (float)this.MachineInputCount;
-                }
                 if (StartedTimeTicks != 0)
                 {
                     long duration = (FinishedTimeTicks - StartedTimeTicks) / 10000;
@@ -350,6 +346,10 @@ namespace Zenteto.CommonModelLibrary.Model.MacTester
                         }
                     }
                 }
+            }
+            if (this.MachineInputCount > 0)
+            {
+                this.MachineYield = this.MachineOutputCount / (float)this.MachineInputCount;
             }
             if (mNotifyStopped != null)
                 mNotifyStopped(this.Clone() as MacTesterStationInfo);
