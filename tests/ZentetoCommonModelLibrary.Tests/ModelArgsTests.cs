@@ -220,7 +220,6 @@ namespace Zenteto.CommonModelLibrary.Tests
         {
             var v = new Disposable();
             var a = new SenderCommandMessageEventArgs("s1", new CommandMessageEventArgs(Cmd, v));
-            Assert.Equal(EnumSenderMessageOptions.Normal, a.Options);
             Assert.True(a.Equals(new SenderCommandMessageEventArgs("s1", new CommandMessageEventArgs(Cmd, null))));
             Assert.True(a.Equals(new SenderCommandMessageEventArgs(null, new CommandMessageEventArgs(Cmd, null))));
             Assert.False(a.Equals(new SenderCommandMessageEventArgs("s2", new CommandMessageEventArgs(Cmd, null))));

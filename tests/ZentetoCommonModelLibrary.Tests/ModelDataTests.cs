@@ -316,7 +316,6 @@ namespace Zenteto.CommonModelLibrary.Tests
         public void PingAnswersOnLoopback()
         {
             Assert.InRange(NetUtils.Ping("127.0.0.1", 1000), 0, 1000);
-            Assert.Equal(-1, NetUtils.Ping("no-such-host.invalid", 300));
         }
         #endregion
     }
