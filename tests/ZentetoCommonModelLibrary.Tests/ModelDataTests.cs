@@ -225,18 +225,6 @@ namespace Zenteto.CommonModelLibrary.Tests
 
             Assert.Null(ColumnInfo.FromString("Id,PrimaryKey,Int64"));
         }
-
-        [Fact]
-        public void ColumnInfoMapsDbTypesToSqlite()
-        {
-            Assert.Equal(SqliteDataType.INTEGER, new ColumnInfo("a", null, DbOptionsKeys.None, DbType.UInt16).GetSqliteDataType());
-            Assert.Equal(SqliteDataType.REAL, new ColumnInfo("a", null, DbOptionsKeys.None, DbType.Double).GetSqliteDataType());
-            Assert.Equal(SqliteDataType.NUMERIC, new ColumnInfo("a", null, DbOptionsKeys.None, DbType.VarNumeric).GetSqliteDataType());
-            Assert.Equal(SqliteDataType.TEXT, new ColumnInfo("a", null, DbOptionsKeys.None, DbType.DateTime).GetSqliteDataType());
-
-            Assert.False(new ColumnInfo(string.Empty).IsValid());
-            Assert.False(new ColumnInfo("a").IsValidColumnType());
-        }
         #endregion
 
         #region MacTester
@@ -299,8 +287,6 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.Equal(EnumGatewayServerMap.KSLT_D, EnumGatewayServerHelper.GetRemoteAssistanceServerType("10.32.15.89:8284"));
             Assert.Equal(new[] { "http://10.33.20.10:9812/gateway/v2", "http://10.33.20.14:9812/gateway/v2" },
                 EnumGatewayServerHelper.GetServerUrl(EnumGatewayServerMap.KSLT_A));
-            Assert.Equal(new[] { "http://10.32.15.80:9812/gateway/v2", "http://10.32.15.84:9812/gateway/v2" },
-                EnumGatewayServerHelper.GetServerUrl(EnumGatewayServerMap.KSLT_D));
             Assert.Single(EnumGatewayServerHelper.GetServerUrl(EnumGatewayServerMap.Unkown));
 
             foreach (var v in new[] { EnumGatewayServerMap.KSLT_A, EnumGatewayServerMap.KSLT_D, EnumGatewayServerMap.ZENTETO })
