@@ -645,7 +645,6 @@ namespace Zenteto.CommonModelLibrary.Controller
                             sLog.Warnf("RequestStart(5), sender:{0}, WarningStyle:{1}, consumer:{2}, Exception:{3}", m.Sender, m.WarningStyle, comer, ex.ToString());
                         }
                     }), new object[] { consumer, this });
-                    return isSucceed;
                 }
                 else
                 {

@@ -451,7 +451,7 @@ namespace Zenteto.CommonModelLibrary.Threading.Task
                     mCurrentThread = null;
                 }
                 onTaskStoped(this.UserData);
-                notifyTaskStatusChangedListener(TaskStatus, ThreadTaskStatus.Finished);
+                notifyTaskStatusChangedListener((ThreadTaskStatus)Interlocked.Exchange(ref mThreadTaskStatus, FINISHED), ThreadTaskStatus.Finished);
                 mWaitingExitEvent.Set();
                 Info(String.Format("Task(3) {0} finished from thread:0x{1:X8}", Name, thread.GetHashCode()));
             }
