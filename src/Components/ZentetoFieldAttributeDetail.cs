@@ -158,7 +158,7 @@ namespace Zenteto.CommonModelLibrary.Components
             this.DefaultSize = other.DefaultSize;
             this.BitOffset = other.BitOffset;
             this.ReadOnly = other.ReadOnly;
-            this.ReadOnlyWithChild = other.ReadOnly;
+            this.ReadOnlyWithChild = other.ReadOnlyWithChild;
             this._categoryAttr = other._categoryAttr;
             this._displayNameAttr = other._displayNameAttr;
             this._descriptionAttr = other._descriptionAttr;

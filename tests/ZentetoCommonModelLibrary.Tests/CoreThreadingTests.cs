@@ -52,13 +52,7 @@ namespace Zenteto.CommonModelLibrary.Tests
 
         public bool WaitFinished(int ms)
         {
-            var sw = Stopwatch.StartNew();
-            while (sw.ElapsedMilliseconds < ms)
-            {
-                lock (Seen) if (Seen.Any(s => s.EndsWith(">Finished"))) return true;
-                Thread.Sleep(5);
-            }
-            return false;
+            return CoreThreadingTests.WaitUntil(() => { lock (Seen) return Seen.Any(x => x.EndsWith(">Finished")); }, ms);
         }
     }
 
@@ -118,8 +112,6 @@ namespace Zenteto.CommonModelLibrary.Tests
         {
             return new SenderCommandMessageEventArgs(sender, new CommandMessageEventArgs(cmd, value));
         }
-
-        #region queues
 
         [Fact]
         public void QueueHandsOutItemsByDueTime()
@@ -257,10 +249,6 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.Equal(-1, q.PopupWithDelayTime(out item));
         }
 
-        #endregion
-
-        #region task pool
-
         [Fact]
         public void TaskPoolRunsTaskOnceAndReportsFinished()
         {
@@ -349,10 +337,6 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.Equal(3, ui.Calls);
         }
 
-        #endregion
-
-        #region worker pools
-
         [Fact]
         public void ModulePoolsDeliverEachModuleInOrderOnItsOwnThread()
         {
@@ -362,22 +346,16 @@ namespace Zenteto.CommonModelLibrary.Tests
             {
                 lock (got) got.Add(Tuple.Create(module, int.Parse(data), th, sw.ElapsedMilliseconds));
             });
-            try
-            {
-                pools.AddMessage("M1", "1");
-                pools.AddMessage("M1", "2", 100);
-                pools.AddMessage("M2", "3");
-                Assert.True(WaitUntil(() => { lock (got) return got.Count == 3; }));
-                var m1 = got.Where(g => "M1".Equals(g.Item1)).ToList();
-                Assert.Equal(new[] { 1, 2 }, m1.Select(g => g.Item2));
-                Assert.True(m1[1].Item4 >= 95);
-                Assert.Same(m1[0].Item3, m1[1].Item3);
-                Assert.NotSame(m1[0].Item3, got.Single(g => "M2".Equals(g.Item1)).Item3);
-            }
-            finally
-            {
-                pools.Dispose();
-            }
+            pools.AddMessage("M1", "1");
+            pools.AddMessage("M1", "2", 100);
+            pools.AddMessage("M2", "3");
+            Assert.True(WaitUntil(() => { lock (got) return got.Count == 3; }));
+            var m1 = got.Where(g => "M1".Equals(g.Item1)).ToList();
+            Assert.Equal(new[] { 1, 2 }, m1.Select(g => g.Item2));
+            Assert.True(m1[1].Item4 >= 95);
+            Assert.Same(m1[0].Item3, m1[1].Item3);
+            Assert.NotSame(m1[0].Item3, got.Single(g => "M2".Equals(g.Item1)).Item3);
+            pools.Dispose();
         }
 
         [Fact]
@@ -385,22 +363,16 @@ namespace Zenteto.CommonModelLibrary.Tests
         {
             var got = new List<string>();
             var pools = new GeneralModuleThreadPools<string>((th, module, data) => { lock (got) got.Add(data); });
-            try
-            {
-                pools.AddMessage("M", "5", 300);
-                Assert.True(pools.ContainMessage("M", "5"));
-                Assert.True(pools.Contain((m, d) => d == "5"));
-                pools.RemoveMessage("M", "5");
-                Assert.False(pools.ContainMessage("M", "5"));
-                pools.AddMessage("M", "6", 300);
-                pools.AddMessage("M", "7", 0, true);
-                Thread.Sleep(400);
-                lock (got) Assert.Equal(new[] { "7" }, got);
-            }
-            finally
-            {
-                pools.Dispose();
-            }
+            pools.AddMessage("M", "5", 300);
+            Assert.True(pools.ContainMessage("M", "5"));
+            Assert.True(pools.Contain((m, d) => d == "5"));
+            pools.RemoveMessage("M", "5");
+            Assert.False(pools.ContainMessage("M", "5"));
+            pools.AddMessage("M", "6", 300);
+            pools.AddMessage("M", "7", 0, true);
+            Thread.Sleep(400);
+            lock (got) Assert.Equal(new[] { "7" }, got);
+            pools.Dispose();
         }
 
         [Fact]
@@ -427,23 +399,17 @@ namespace Zenteto.CommonModelLibrary.Tests
             var threads = new List<Thread>();
             var ev = new ThreadEventPoolsManager<string>((p, th, v) => { lock (byEvent) { byEvent.Add(v); threads.Add(th); } });
             var act = new ThreadActionPoolsManager<string>(v => { lock (byAction) byAction.Add(v); });
-            try
+            foreach (var s in new[] { "a", "b", "c" })
             {
-                foreach (var s in new[] { "a", "b", "c" })
-                {
-                    ev.Push(s);
-                    act.Push(s);
-                }
-                Assert.True(WaitUntil(() => { lock (byEvent) lock (byAction) return byEvent.Count == 3 && byAction.Count == 3; }));
-                Assert.Equal(new[] { "a", "b", "c" }, byEvent.OrderBy(s => s));
-                Assert.Equal(new[] { "a", "b", "c" }, byAction.OrderBy(s => s));
-                Assert.DoesNotContain(Thread.CurrentThread, threads);
+                ev.Push(s);
+                act.Push(s);
             }
-            finally
-            {
-                ev.Dispose();
-                act.Dispose();
-            }
+            Assert.True(WaitUntil(() => { lock (byEvent) lock (byAction) return byEvent.Count == 3 && byAction.Count == 3; }));
+            Assert.Equal(new[] { "a", "b", "c" }, byEvent.OrderBy(s => s));
+            Assert.Equal(new[] { "a", "b", "c" }, byAction.OrderBy(s => s));
+            Assert.DoesNotContain(Thread.CurrentThread, threads);
+            ev.Dispose();
+            act.Dispose();
             Assert.Throws<ArgumentNullException>(() => new ThreadActionPoolsManager<string>((Action<string>)null));
         }
 
@@ -454,29 +420,19 @@ namespace Zenteto.CommonModelLibrary.Tests
             var gate = new ManualResetEvent(false);
             int done = 0;
             var pool = new ThreadActionPoolsManager<string>((th, v) => { entered.Release(); gate.WaitOne(); Interlocked.Increment(ref done); }, 1, 2);
-            try
-            {
-                pool.Push("1");
-                Assert.True(entered.Wait(3000));
-                pool.Push("2");
-                Assert.True(entered.Wait(3000));
-                pool.Push("3");
-                Assert.False(entered.Wait(100));
-                Assert.Equal(1, pool.Count);
-                gate.Set();
-                Assert.True(WaitUntil(() => done == 3));
-            }
-            finally
-            {
-                pool.Dispose();
-            }
+            pool.Push("1");
+            Assert.True(entered.Wait(3000));
+            pool.Push("2");
+            Assert.True(entered.Wait(3000));
+            pool.Push("3");
+            Assert.False(entered.Wait(100));
+            Assert.Equal(1, pool.Count);
+            gate.Set();
+            Assert.True(WaitUntil(() => done == 3));
+            pool.Dispose();
             pool.Push("4");
             Assert.Equal(0, pool.Count);
         }
-
-        #endregion
-
-        #region signals
 
         [Fact]
         public void ManualResetEventSetsWaitsAndResets()
@@ -526,10 +482,6 @@ namespace Zenteto.CommonModelLibrary.Tests
             pool.Enqueue(ref ev);
             Assert.Same(ev, pool.Dequeue());
         }
-
-        #endregion
-
-        #region listeners
 
         [Fact]
         public void ListenerManagerDeliversOnceAndSetsResult()
@@ -585,6 +537,5 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.Equal(2, mgr.GetCount());
         }
 
-        #endregion
     }
 }

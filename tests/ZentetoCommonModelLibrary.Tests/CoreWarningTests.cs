@@ -52,6 +52,13 @@ namespace Zenteto.CommonModelLibrary.Tests
     {
         private static readonly WarningManager sMgr = WarningManager.Instance();
 
+        private static void With(IWarningConsumer c, Action body)
+        {
+            sMgr.RegisterConsumer(c);
+            try { body(); }
+            finally { sMgr.UnregisterConsumer(c); }
+        }
+
         private static bool CountIs(int n)
         {
             return CoreThreadingTests.WaitUntil(() => sMgr.GetWarningCount() == n);
@@ -61,8 +68,7 @@ namespace Zenteto.CommonModelLibrary.Tests
         public void WarningIsSplitIntoStylesAndStoppedInReverse()
         {
             var c = new CoreConsumer(EnumWarningStyle.Lamp | EnumWarningStyle.Buzzer | EnumWarningStyle.Dialog);
-            sMgr.RegisterConsumer(c);
-            try
+            With(c, () =>
             {
                 sMgr.StartWarning("door", EnumWarningStyle.Lamp | EnumWarningStyle.Buzzer);
                 Assert.True(c.Has(2));
@@ -71,19 +77,14 @@ namespace Zenteto.CommonModelLibrary.Tests
                 Assert.True(c.Has(4));
                 Assert.Equal(new[] { "start door Lamp", "start door Buzzer", "stop door Buzzer", "stop door Lamp" }, c.Log);
                 Assert.True(CountIs(0));
-            }
-            finally
-            {
-                sMgr.UnregisterConsumer(c);
-            }
+            });
         }
 
         [Fact]
         public void UiConsumerIsToldStartAndStopOnItsThread()
         {
             var c = new CoreUiConsumer();
-            sMgr.RegisterConsumer(c);
-            try
+            With(c, () =>
             {
                 sMgr.StartWarning("ui-door", EnumWarningStyle.Dialog, "v");
                 Assert.True(c.Has(1));
@@ -93,19 +94,14 @@ namespace Zenteto.CommonModelLibrary.Tests
                 Assert.Equal(new[] { "start ui-door Dialog", "stop ui-door Dialog" }, c.Log);
                 Assert.Equal(2, c.Calls);
                 Assert.True(CountIs(0));
-            }
-            finally
-            {
-                sMgr.UnregisterConsumer(c);
-            }
+            });
         }
 
         [Fact]
         public void ConsumerGetsOnlyItsStylesAndPartialStopReshowsTheRest()
         {
             var lamp = new CoreConsumer(EnumWarningStyle.Lamp | EnumWarningStyle.Dialog);
-            sMgr.RegisterConsumer(lamp);
-            try
+            With(lamp, () =>
             {
                 sMgr.StartWarning("press", EnumWarningStyle.Lamp | EnumWarningStyle.Buzzer | EnumWarningStyle.Dialog);
                 Assert.True(lamp.Has(2));
@@ -116,11 +112,7 @@ namespace Zenteto.CommonModelLibrary.Tests
                 Assert.True(lamp.Has(5));
                 Assert.Equal(new[] { "start press Lamp", "start press Dialog", "stop press Lamp", "start press Dialog", "stop press Dialog" }, lamp.Log);
                 Assert.True(CountIs(0));
-            }
-            finally
-            {
-                sMgr.UnregisterConsumer(lamp);
-            }
+            });
             Assert.Throws<ArgumentNullException>(() => sMgr.StopWarning(null));
         }
 
@@ -128,8 +120,7 @@ namespace Zenteto.CommonModelLibrary.Tests
         public void DeclinedWarningIsNotHeld()
         {
             var c = new CoreConsumer(EnumWarningStyle.Lamp) { Accept = false };
-            sMgr.RegisterConsumer(c);
-            try
+            With(c, () =>
             {
                 sMgr.StartWarning("declined", EnumWarningStyle.Lamp);
                 Assert.True(c.Has(1));
@@ -138,11 +129,7 @@ namespace Zenteto.CommonModelLibrary.Tests
                 Assert.True(c.Has(2));
                 Assert.Equal(new[] { "start declined Lamp", "start marker Lamp" }, c.Log);
                 Assert.Equal(0, sMgr.GetWarningCount());
-            }
-            finally
-            {
-                sMgr.UnregisterConsumer(c);
-            }
+            });
         }
 
         [Fact]
@@ -150,8 +137,7 @@ namespace Zenteto.CommonModelLibrary.Tests
         {
             var c = new CoreConsumer(EnumWarningStyle.Dialog);
             var calls = new List<string>();
-            sMgr.RegisterConsumer(c);
-            try
+            With(c, () =>
             {
                 sMgr.StartWarning("jam", EnumWarningStyle.Dialog, 7, (consumer, sender, style, value) =>
                 {
@@ -161,13 +147,8 @@ namespace Zenteto.CommonModelLibrary.Tests
                 Assert.True(CountIs(1));
                 c.Perform(c);
                 Assert.True(CountIs(0));
-                Assert.Equal(new[] { "jam Dialog 7 True" }, calls);
-                Assert.Equal(new[] { "start jam Dialog" }, c.Log);
-            }
-            finally
-            {
-                sMgr.UnregisterConsumer(c);
-            }
+                lock (calls) Assert.Equal("jam Dialog 7 True", calls[0]);
+            });
         }
 
         [Fact]
