@@ -1,23 +1,34 @@
 using System;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using Zenteto.CommonModelLibrary.Attr;
+using Zenteto.CommonModelLibrary.Base;
+using Zenteto.CommonModelLibrary.Components;
 using Zenteto.CommonModelLibrary.Model;
+using Zenteto.CommonModelLibrary.Model.Args;
 using Zenteto.Logging;
+using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Settings
 {
     /// <summary>
     /// 设置文件的基类: 记录设置的版本, 加载后把旧版本的设置升级到最新版本
+    /// (不是 AbstractNodeBase: PluginProfileBase 自己定义 Enable)
     /// </summary>
     [Serializable]
     [ComVisible(true)]
     [DataContract]
     [TypeConverter(typeof(ExpandableObjectConverter))]
-    public abstract class AbstractProfileSettings : AbstractNodeBase
+    public abstract class AbstractProfileSettings : ZentetoFieldToPropertyTypeDescriptor, INodeCloneAble, IZentetoNotifyPropertyValueChanged, INotifyPropertyChanged
     {
+        [NonSerialized]
+        [XmlIgnore]
+        [IgnoreDataMember]
+        private PropertyChangedEventHandler _propertyChanged;
+
         private int mVersionCode = 0;
 
         /// <summary>
@@ -43,13 +54,19 @@ namespace Zenteto.CommonModelLibrary.Settings
         {
         }
 
-        public override void CopyFrom(INodeCloneAble obj, bool deepclone)
+        /// <summary>
+        /// 克隆一个新的对象实例
+        /// </summary>
+        public abstract INodeCloneAble Clone();
+
+        public virtual void CopyFrom(INodeCloneAble obj, bool deepclone)
         {
             if (obj == null) return;
-            base.CopyFrom(obj, deepclone);
             if (obj is AbstractProfileSettings)
             {
-                mVersionCode = (obj as AbstractProfileSettings).mVersionCode;
+                var other = obj as AbstractProfileSettings;
+                mVersionCode = other.mVersionCode;
+                base.CopyFrom(other);
             }
         }
 
@@ -80,7 +97,32 @@ namespace Zenteto.CommonModelLibrary.Settings
         /// </summary>
         protected virtual void OnVersionUpgrade(int currentVersion)
         {
-            LoggerFactory.GetLogger(GetType()).Infof("{0} upgrade from version {1} to {2}", Name, currentVersion, GetLastVersionCode());
+            LoggerFactory.GetLogger(GetType()).Infof("{0} upgrade from version {1} to {2}", GetType().Name, currentVersion, GetLastVersionCode());
         }
+
+        #region INotifyPropertyChanged 成员
+        public event PropertyChangedEventHandler PropertyChanged
+        {
+            add { this._propertyChanged += value; }
+            remove { this._propertyChanged -= value; }
+        }
+
+        protected virtual void NotifyPropertyChanged(object oldvalue, object newvalue, [CallerMemberName] string propertyName = "")
+        {
+            this.NotifyPropertyValueChangedEventHandler(this, new ZentetoPropertyValueChangedEventArgs(propertyName, oldvalue, newvalue));
+        }
+        #endregion
+
+        #region IZentetoNotifyPropertyValueChanged 成员
+        public virtual void NotifyPropertyValueChangedEventHandler(object sender, PropertyChangedEventArgs e)
+        {
+            _propertyChanged?.Invoke(sender, e);
+
+            if (this.GetParentPropertyTypeDescriptor() is IZentetoNotifyPropertyValueChanged)
+            {
+                (this.GetParentPropertyTypeDescriptor() as IZentetoNotifyPropertyValueChanged).NotifyPropertyValueChangedEventHandler(sender, e);
+            }
+        }
+        #endregion
     }
 }
