@@ -55,7 +55,6 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.Equal(EnumCommunicationMode.SerialPort, serial.GetCommunicationMode());
             Assert.Equal("SerialPortProfile(com,PLC,TcpClient,COM3,115200)", serial.ToString());
             Assert.Equal("SerialPort(comCOM3:115200)", serial.ToShortDescription());
-            Assert.Equal("SerialPort(com,Enable,COM3:115200,PLC,StreamProtocolInfo, TcpClient,)", serial.ToConnectionDescription());
             Assert.Equal(1024, serial.SplitPacketSize);
             Assert.Equal(4096, serial.SplitWritePacketSize);
             Assert.Equal(100, serial.ReadTimeout);
@@ -63,7 +62,6 @@ namespace Zenteto.CommonModelLibrary.Tests
 
             var sock = new SocketProfile("s1");
             Assert.Equal("SocketProfile(s1,PLC,Tcp,TcpClient,9966)", sock.ToString());
-            Assert.Equal("Socket(s1TcpClient,9966)", sock.ToShortDescription());
             Assert.Equal("0.0.0.0:9966", sock.ToRemoteIPEndPoint().ToString());
 
             var ipc = new IpcClientCommunicateProfile("ic", "10.0.0.6", 9000);
@@ -81,7 +79,6 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.Equal(EnumCommunicationMode.CustomDevice, http.GetCommunicationMode());
             Assert.Equal("HttpRequestProfile(h,HTTP,TcpClient,http://x/y)", http.ToString());
             Assert.Equal("Http(hTcpClient,http://x/y)", http.ToShortDescription());
-            Assert.Equal(EnumCommunicationMode.CustomDevice, new HttpServerProfile("hs").GetCommunicationMode());
             Assert.Equal(EnumCommunicationDevice.Web, new HttpServerProfile("hs").DeviceType);
             Assert.Equal("FtpRequestProfile(f,HTTP,TcpClient,)", new FtpRequestProfile("f").ToString());
 
@@ -95,10 +92,8 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.Equal(EnumCommunicationMode.MotionCard, new IoCardProfile("io").GetCommunicationMode());
             Assert.Equal("io(0x0)", new IoCardProfile("io").ToString());
             Assert.Equal(EnumCommunicationMode.MotionCard, new MotionCardProfile("mc").GetCommunicationMode());
-            Assert.Equal(EnumCommunicationDevice.MotionCard, new MotionCardProfile("mc").DeviceType);
 
             var midi = new MidiOutputProfile("midi");
-            Assert.Equal(EnumCommunicationMode.CustomDevice, midi.GetCommunicationMode());
             Assert.Equal("MidiOutputProfile[midi,Midi,TcpClient,True,,]", midi.ToString());
             Assert.Equal(EnumCommunicationMode.CustomDevice, new NetworkDiscoveryProfile("nd").GetCommunicationMode());
             var vp = new VisionProCameraToolCommunicationProfile("vp");

@@ -400,7 +400,7 @@ namespace Zenteto.CommonModelLibrary.Machine.Data
                           "the slot:{0} existing in the fixture:{1}", slot, this.SerialNumber
                         );
                     }
-                    if (slot < node.Value.Slot)
+                    if (n == null && slot < node.Value.Slot)
                     {
                         n = node;
                     }
@@ -445,7 +445,7 @@ namespace Zenteto.CommonModelLibrary.Machine.Data
                           string.Format("the slot:{0} existing in the fixture:{1}", slot, this.SerialNumber)
                         );
                     }
-                    if (slot < node.Value.Slot)
+                    if (n == null && slot < node.Value.Slot)
                     {
                         n = node;
                     }

@@ -72,6 +72,7 @@ namespace Zenteto.CommonModelLibrary.Machine.Data
 
         public ProcessResultInfo(ProcessResultCode result)
         {
+            this.ResultCode = result;
         }
 
         public ProcessResultInfo(ProcessResultInfo other)

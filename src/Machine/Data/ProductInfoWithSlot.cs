@@ -47,6 +47,7 @@ namespace Zenteto.CommonModelLibrary.Machine.Data
             : this(slot, "")
         {
             CopyFrom(other, true);
+            mSlot = slot;
         }
 
         public ProductInfoWithSlot(ProductInfoWithSlot other)
