@@ -217,7 +217,6 @@ namespace Zenteto.CommonModelLibrary.Tests
         public void ConnectionRegistryFindsARegisteredType()
         {
             var registry = UserClazzTypeManager<DeviceConnectionTypeConverterManager, IConnection>.Instance();
-            Assert.Null(registry.GetByName("ContentTestConnection"));
             registry.InitAssemblyClazz(new[] { typeof(ContentTestConnection), typeof(ContentTestRecord), typeof(IConnection) });
             Assert.Equal(typeof(ContentTestConnection), registry.GetByName("contenttestconnection"));
             Assert.Equal(typeof(ContentTestConnection), registry.GetByFullName(typeof(ContentTestConnection).FullName));

@@ -15,7 +15,7 @@ namespace Zenteto.CommonModelLibrary.Model.DataStore
 {
     /// <summary>
     /// 数据表记录的基类: 创建时间和更新时间
-    /// <para>UpdateTimeTicks 初始为创建时间; 每次属性改变时加1(变化计数), ResetUpdateTimeTicks 把它设置为当前时间</para>
+    /// <para>UpdateTimeTicks 初始为创建时间, ResetUpdateTimeTicks 把它设置为当前时间; 子类可以把它用作变化计数</para>
     /// </summary>
     [Serializable]
     [DataContract]
@@ -60,7 +60,7 @@ namespace Zenteto.CommonModelLibrary.Model.DataStore
         }
 
         /// <summary>
-        /// 更新时间(UTC ticks), 每次属性改变时递增
+        /// 更新时间(UTC ticks)
         /// </summary>
         [DataMember]
         [XmlAttribute]
@@ -133,10 +133,6 @@ namespace Zenteto.CommonModelLibrary.Model.DataStore
 
         protected virtual void NotifyPropertyChanged(object oldvalue, object newvalue, [CallerMemberName] string propertyName = "")
         {
-            if (string.Compare(propertyName, "UpdateTimeTicks", true) != 0)
-            {
-                this.UpdateTimeTicks++;
-            }
             this.NotifyPropertyValueChangedEventHandler(this, new ZentetoPropertyValueChangedEventArgs(propertyName, oldvalue, newvalue));
         }
 
