@@ -176,7 +176,10 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Fins
                 if (msg != null)
                 {
                     msg.Command = (AbstractFinsMessage.CommandCode)signcmd;
-                    msg.ErrorCode = (uint)errcode;
+                    if (errcode != 0)
+                    {
+                        msg.ErrorCode = (uint)errcode;
+                    }
 
                     readlength += (4 + msg_data_length);
                 }
@@ -215,8 +218,8 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Fins
                 if(DA1>0 && SA1 > 0)
                 {
                     // 桥计算机
-                    buffer[20] =DA1;
-                    buffer[23] = SA1;
+                    buffer[offset - rs + 20] =DA1;
+                    buffer[offset - rs + 23] = SA1;
                 }
 
                 return rs;

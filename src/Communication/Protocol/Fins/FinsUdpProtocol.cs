@@ -69,7 +69,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Fins
                 return false;
             }
 
-            if (buffer[0] == 0xC0 && buffer[1] == 0x00)
+            if (buffer[offset] == 0xC0 && buffer[offset + 1] == 0x00)
             {
                 return true;
             }
