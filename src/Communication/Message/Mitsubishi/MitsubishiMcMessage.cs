@@ -147,6 +147,12 @@ namespace Zenteto.CommonModelLibrary.Communication.Message.Mitsubishi
         [DataMember]
         public virtual byte[] Payload { get; private set; }
 
+        /// <summary>
+        /// 结束代码, 0 表示正常结束
+        /// </summary>
+        [DataMember]
+        public virtual ushort EndCode { get; set; }
+
         public ResponseMitsubishiMcMessage() : this((ushort)0)
         {
         }
@@ -170,6 +176,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Message.Mitsubishi
             if (obj is ResponseMitsubishiMcMessage)
             {
                 var payload = (obj as ResponseMitsubishiMcMessage).Payload;
+                this.EndCode = (obj as ResponseMitsubishiMcMessage).EndCode;
                 this.Payload = (deepclone && payload != null) ? (byte[])payload.Clone() : payload;
             }
             return base.CopyFrom(obj, deepclone);

@@ -224,6 +224,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Mitsubishi
             ushort endInfoCode = AbstractMessageContentBase.ReadWord(buffer, ref offset, 2, this.DataFmt);
 
             ResponseMitsubishiMcMessage reqmsg = new ResponseMitsubishiMcMessage((ushort)0);
+            reqmsg.EndCode = endInfoCode;
 
             int iVal = datalength - 2;
             if (iVal > startoffset + length - offset)
