@@ -108,7 +108,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Modbus
             AbstractModbusMessage.EnumErrorCode errCode = AbstractModbusMessage.EnumErrorCode.Success;
             if ((rfnNo & 0x80) == 0x80)
             {
-                errCode = (AbstractModbusMessage.EnumErrorCode)(ushort)(rfnNo - 0x80);
+                errCode = (AbstractModbusMessage.EnumErrorCode)(ushort)buffer[offset++];
             }
 
             AbstractModbusMessage.CommandCode cmd = (AbstractModbusMessage.CommandCode)(byte)(rfnNo & (~0x80));
@@ -124,9 +124,9 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Modbus
                     ErrorCode = errCode,
                 };
 
-                if (cmd == AbstractModbusMessage.CommandCode.ReadCoil)
+                if (errCode != AbstractModbusMessage.EnumErrorCode.Success)
                 {
-                    message.PayloadSize = 2;
+                    return message;
                 }
                 else
                 {
@@ -159,8 +159,8 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Modbus
                     DataLength = 0,
                     SlaveAddress = slaveId,
                     ErrorCode = errCode,
-                    BeginAddress = AbstractMessageContentBase.ReadWord(buffer, ref offset, length, this.DataFmt),
-                    ResponseData = AbstractMessageContentBase.ReadWord(buffer, ref offset, length, this.DataFmt),
+                    BeginAddress = errCode != AbstractModbusMessage.EnumErrorCode.Success ? (ushort)0 : AbstractMessageContentBase.ReadWord(buffer, ref offset, length, this.DataFmt),
+                    ResponseData = errCode != AbstractModbusMessage.EnumErrorCode.Success ? (ushort)0 : AbstractMessageContentBase.ReadWord(buffer, ref offset, length, this.DataFmt),
                 };
             }
 

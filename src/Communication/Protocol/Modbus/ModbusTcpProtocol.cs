@@ -71,7 +71,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Modbus
 
             if ((rfnNo & 0x80) == 0x80)
             {
-                errCode = (AbstractModbusMessage.EnumErrorCode)(ushort)(rfnNo - 0x80);
+                errCode = (AbstractModbusMessage.EnumErrorCode)(ushort)buffer[offset++];
             }
 
             AbstractModbusMessage.CommandCode cmd = (AbstractModbusMessage.CommandCode)(byte)(rfnNo & (~0x80));
@@ -87,9 +87,9 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Modbus
                     ErrorCode = errCode,
                 };
 
-                if (cmd == AbstractModbusMessage.CommandCode.ReadCoil)
+                if (errCode != AbstractModbusMessage.EnumErrorCode.Success)
                 {
-                    message.PayloadSize = 2;
+                    return message;
                 }
                 else
                 {
@@ -122,8 +122,8 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Modbus
                     DataLength = protocol,
                     SlaveAddress = slaveId,
                     ErrorCode = errCode,
-                    BeginAddress = AbstractMessageContentBase.ReadWord(buffer, ref offset, length, this.DataFmt),
-                    ResponseData = AbstractMessageContentBase.ReadWord(buffer, ref offset, length, this.DataFmt),
+                    BeginAddress = errCode != AbstractModbusMessage.EnumErrorCode.Success ? (ushort)0 : AbstractMessageContentBase.ReadWord(buffer, ref offset, length, this.DataFmt),
+                    ResponseData = errCode != AbstractModbusMessage.EnumErrorCode.Success ? (ushort)0 : AbstractMessageContentBase.ReadWord(buffer, ref offset, length, this.DataFmt),
                 };
             }
 
