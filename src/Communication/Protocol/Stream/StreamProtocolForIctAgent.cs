@@ -84,7 +84,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Stream
 
                 var data_length = AbstractMessageContentBase.ReadShort(buffer, ref tmp_offset, length, EnumCommunicateDataFormat.Default);
 
-                if (length < data_length + 2)
+                if (length < data_length + 4)
                 {
                     if (readlength == total_length)
                     {
@@ -106,10 +106,10 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Stream
             var data_offset = offset;
             var data_len = AbstractMessageContentBase.ReadShort(buffer, ref data_offset, length, EnumCommunicateDataFormat.Default);
 
-            if (length < data_len + 2)
+            if (length < data_len + 4)
             {
                 LoggerFactory.ForContext(this.GetType()).Warnf("doParse(1) packet.length:{0} must larger than data_len:{1}, buffer:{2}",
-                    length, data_len + 2, BinaryUtil.ByteToHexString(buffer, offset, Math.Min(length, 20)));
+                    length, data_len + 4, BinaryUtil.ByteToHexString(buffer, offset, Math.Min(length, 20)));
                 readlength = 0;
                 return null;
             }
