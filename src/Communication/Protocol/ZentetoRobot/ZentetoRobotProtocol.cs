@@ -160,6 +160,10 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.ZentetoRobot
 				default:
 					throw new NotImplementedException("not support command;" + k);
 			}
+			if (msg != null)
+			{
+				msg.SequenceID = (UInt16)p;
+			}
 			return msg;
 		}
 
