@@ -293,7 +293,9 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol
             {
                 if (i >= items.Length) break;
 
-                detail.Value = Convert.ChangeType(items[i++], detail.PropertyType);
+                var text = items[i++].Trim();
+                if (!detail.GetPropertyInfo().CanWrite) continue;//如 ConvertTypeFromString, 只读属性不设置
+                detail.Value = detail.PropertyType.IsEnum ? Enum.Parse(detail.PropertyType, text) : Convert.ChangeType(text, detail.PropertyType);
             }
 
             return true;
@@ -404,7 +406,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol
                             if (string.Compare(pi.Name, "Model", true) != 0) continue;
                             var args = stringValue.Substring(i + 1).Split(new char[] { ',' });
                             if (!pi.CanWrite || null == args) break;//如果 cannot write 或者 args为null
-                            pi.SetValue(instance, Convert.ChangeType(args[0], pi.PropertyType), null);//设置模式
+                            pi.SetValue(instance, Enum.Parse(pi.PropertyType, args[0].Trim()), null);//设置模式
                             break;
                         }
                     }

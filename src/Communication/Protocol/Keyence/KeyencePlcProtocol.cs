@@ -67,7 +67,16 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Keyence
 
         [NonSerialized]
         [XmlIgnore]
-        private readonly ConcurrentQueue<UInt16> mRequestSequenceIds = new ConcurrentQueue<UInt16>();
+        private ConcurrentQueue<UInt16> mRequestSequenceIds = new ConcurrentQueue<UInt16>();
+
+        /// <summary>
+        /// 反序列化(DataContract)不执行字段初始化, 在设置 IsFifoMode 之前建立队列
+        /// </summary>
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            mRequestSequenceIds = new ConcurrentQueue<UInt16>();
+        }
 
         public KeyencePlcProtocol()
             : base(EnumCommunicationProtocolType.KeyencePlc, EnumCommunicateDataFormat.Default, EnumDeviceVendorType.Keyence)

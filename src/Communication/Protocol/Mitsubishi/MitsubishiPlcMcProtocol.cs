@@ -25,7 +25,16 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Mitsubishi
 
         [NonSerialized]
         [XmlIgnore]
-        private readonly ConcurrentQueue<ushort> mRequestSequenceIds = new ConcurrentQueue<ushort>();
+        private ConcurrentQueue<ushort> mRequestSequenceIds = new ConcurrentQueue<ushort>();
+
+        /// <summary>
+        /// 反序列化(DataContract)不执行字段初始化, 在设置 IsFifoMode 之前建立队列
+        /// </summary>
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            mRequestSequenceIds = new ConcurrentQueue<ushort>();
+        }
 
         [DataMember]
         [XmlAttribute]

@@ -46,7 +46,16 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Stream
         public StreamProtocolInfo() : this(EnumCommunicationProtocolType.TcpClient)
         {
         }
-        readonly ConcurrentQueue<ushort> mRequestSequenceIds = new ConcurrentQueue<ushort>();
+        ConcurrentQueue<ushort> mRequestSequenceIds = new ConcurrentQueue<ushort>();
+
+        /// <summary>
+        /// 反序列化(DataContract)不执行字段初始化, 在设置 IsFifoMode 之前建立队列
+        /// </summary>
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            mRequestSequenceIds = new ConcurrentQueue<ushort>();
+        }
         public StreamProtocolInfo(EnumCommunicationProtocolType p) : base(p)
         {
         }
