@@ -10,7 +10,7 @@ using Zenteto.CommonModelLibrary.Model;
 namespace Zenteto.CommonModelLibrary.Tests
 {
     /// <summary>Hex strings to bytes, and a codec's Encode/Decode as a transport calls them.</summary>
-    internal static class Wire
+    internal static class ProtocolWire
     {
         public static byte[] Hex(string s)
         {
@@ -73,23 +73,23 @@ namespace Zenteto.CommonModelLibrary.Tests
         {
             var p = new FinsTcpProtocol();
             Assert.Equal(TcpHead + " 00 00 00 1A 00 00 00 02 00 00 00 00 80 00 02 00 01 00 00 02 00 01 01 01 82 00 64 00 00 0A",
-                Wire.Encode(p, ReadDm100x10()));
+                ProtocolWire.Encode(p, ReadDm100x10()));
 
             string data = string.Join(" ", Enumerable.Range(1, 20).Select(i => i.ToString("X2")));
-            var resp = Wire.Decode(p, TcpHead + " 00 00 00 2A 00 00 00 02 00 00 00 00 C0 00 02 00 02 00 00 01 00 01 01 01 00 00 " + data, out int read)
+            var resp = ProtocolWire.Decode(p, TcpHead + " 00 00 00 2A 00 00 00 02 00 00 00 00 C0 00 02 00 02 00 00 01 00 01 01 01 00 00 " + data, out int read)
                 as FinsTcpDataFrameMessage;
             Assert.NotNull(resp);
             Assert.Equal(50, read);
             Assert.Equal(1, resp.SequenceID);
             Assert.True(resp.IsSuccess());
-            Assert.Equal(data, Wire.ToHex(resp.Payload));
+            Assert.Equal(data, ProtocolWire.ToHex(resp.Payload));
             Assert.True(p.PredicateMatch(ReadDm100x10(), resp));
         }
 
         [Fact]
         public void TcpReplyKeepsThePlcEndCode()
         {
-            var resp = Wire.Decode(new FinsTcpProtocol(),
+            var resp = ProtocolWire.Decode(new FinsTcpProtocol(),
                 TcpHead + " 00 00 00 16 00 00 00 02 00 00 00 00 C0 00 02 00 02 00 00 01 00 07 01 01 11 03", out int read) as FinsTcpDataFrameMessage;
             Assert.Equal(30, read);
             Assert.Equal(7, resp.SequenceID);
@@ -105,17 +105,17 @@ namespace Zenteto.CommonModelLibrary.Tests
             var p = new FinsTcpProtocol();
             var w = new FinsTcpDataFrameMessage(new DataBlockInfo(EnumPlcDataBlockArea.DM, 100, 4), 2);
             w.RequestReplay(true);
-            w.SetPayload(Wire.Hex("00 0A 01"));
+            w.SetPayload(ProtocolWire.Hex("00 0A 01"));
             Assert.Equal(TcpHead + " 00 00 00 1E 00 00 00 02 00 00 00 00 80 00 02 00 00 00 00 00 00 02 01 02 82 00 64 00 00 02 00 0A 01 00",
-                Wire.Encode(p, w));
+                ProtocolWire.Encode(p, w));
 
             var bits = new FinsTcpDataFrameMessage(new DataBlockInfo(EnumPlcDataBlockArea.DMBits, 100, 2) { BitOffset = 3 }, 3);
             bits.RequestReplay(true);
-            bits.SetPayload(Wire.Hex("01 00"));
+            bits.SetPayload(ProtocolWire.Hex("01 00"));
             Assert.Equal(TcpHead + " 00 00 00 1C 00 00 00 02 00 00 00 00 80 00 02 00 00 00 00 00 00 03 01 02 02 00 64 03 00 02 01 00",
-                Wire.Encode(p, bits));
+                ProtocolWire.Encode(p, bits));
 
-            var ok = Wire.Decode(p, TcpHead + " 00 00 00 16 00 00 00 02 00 00 00 00 C0 00 02 00 00 00 00 00 00 02 01 02 00 00", out int read) as FinsTcpDataFrameMessage;
+            var ok = ProtocolWire.Decode(p, TcpHead + " 00 00 00 16 00 00 00 02 00 00 00 00 C0 00 02 00 00 00 00 00 00 02 01 02 00 00", out int read) as FinsTcpDataFrameMessage;
             Assert.Equal(30, read);
             Assert.True(ok.IsSuccess());
             Assert.Equal(2, ok.SequenceID);
@@ -132,7 +132,7 @@ namespace Zenteto.CommonModelLibrary.Tests
             {
                 var m = new FinsUdpDataFrameMessage(new DataBlockInfo(e.Item1, 0x1234, 2)) { PayloadLength = 1 };
                 m.SetWriteMode(false);
-                Assert.Equal("81 00 02 00 00 00 00 00 00 FF 01 01 " + e.Item2 + " 12 34 00 00 01", Wire.Encode(new FinsUdpProtocol(), m));
+                Assert.Equal("81 00 02 00 00 00 00 00 00 FF 01 01 " + e.Item2 + " 12 34 00 00 01", ProtocolWire.Encode(new FinsUdpProtocol(), m));
             }
         }
 
@@ -141,15 +141,15 @@ namespace Zenteto.CommonModelLibrary.Tests
         {
             var p = new FinsTcpProtocol();
             var req = new FinsTcpHandShakeMessage();
-            Assert.Equal(TcpHead + " 00 00 00 0C 00 00 00 00 00 00 00 00 00 00 00 00", Wire.Encode(p, req));
+            Assert.Equal(TcpHead + " 00 00 00 0C 00 00 00 00 00 00 00 00 00 00 00 00", ProtocolWire.Encode(p, req));
 
-            var resp = Wire.Decode(p, TcpHead + " 00 00 00 10 00 00 00 01 00 00 00 00 00 00 00 EF 00 00 00 0A", out int read) as FinsTcpHandShakeMessage;
+            var resp = ProtocolWire.Decode(p, TcpHead + " 00 00 00 10 00 00 00 01 00 00 00 00 00 00 00 EF 00 00 00 0A", out int read) as FinsTcpHandShakeMessage;
             Assert.Equal(24, read);
             Assert.Equal(0xEFu, resp.ClientNode);
             Assert.Equal(0x0Au, resp.ServerNode);
             Assert.True(p.PredicateMatch(new FinsTcpHandShakeMessage(9), resp));
 
-            var frame = Wire.Hex(Wire.Encode(p, ReadDm100x10(), offset: 3));
+            var frame = ProtocolWire.Hex(ProtocolWire.Encode(p, ReadDm100x10(), offset: 3));
             Assert.Equal(0x0A, frame[20]);
             Assert.Equal(0xEF, frame[23]);
         }
@@ -158,15 +158,15 @@ namespace Zenteto.CommonModelLibrary.Tests
         public void TcpErrorFrameAndUnfinishedFrame()
         {
             var p = new FinsTcpProtocol();
-            var err = Wire.Decode(p, "00 " + TcpHead + " 00 00 00 08 00 00 00 03 00 00 00 01", out int read) as ErrorFinsMessage;
+            var err = ProtocolWire.Decode(p, "00 " + TcpHead + " 00 00 00 08 00 00 00 03 00 00 00 01", out int read) as ErrorFinsMessage;
             Assert.Equal(17, read);
             Assert.Equal(AbstractFinsMessage.CommandCode.Error, err.Command);
             Assert.Equal(1u, err.ErrorCode);
 
-            var headerError = Wire.Decode(p, TcpHead + " 00 00 00 16 00 00 00 02 00 00 00 02 C0 00 02 00 00 00 00 00 00 02 01 02 00 00", out read) as FinsTcpDataFrameMessage;
+            var headerError = ProtocolWire.Decode(p, TcpHead + " 00 00 00 16 00 00 00 02 00 00 00 02 C0 00 02 00 00 00 00 00 00 02 01 02 00 00", out read) as FinsTcpDataFrameMessage;
             Assert.Equal(2u, headerError.ErrorCode);
 
-            Assert.Null(Wire.Decode(p, TcpHead + " 00 00 00 2A 00 00 00 02 00 00 00 00 C0 00 02 00 02 00 00 01 00 01 01 01 00 00", out read));
+            Assert.Null(ProtocolWire.Decode(p, TcpHead + " 00 00 00 2A 00 00 00 02 00 00 00 00 C0 00 02 00 02 00 00 01 00 01 01 01 00 00", out read));
             Assert.Equal(0, read);
         }
 
@@ -176,15 +176,15 @@ namespace Zenteto.CommonModelLibrary.Tests
             var p = new FinsUdpProtocol();
             var m = new FinsUdpDataFrameMessage(new DataBlockInfo(EnumPlcDataBlockArea.DM, 100, 20), 1) { DA1 = 2, PayloadLength = 10 };
             m.SetWriteMode(false).RequestReplay(true);
-            Assert.Equal("80 00 02 00 02 00 00 00 00 01 01 01 82 00 64 00 00 0A", Wire.Encode(p, m));
+            Assert.Equal("80 00 02 00 02 00 00 00 00 01 01 01 82 00 64 00 00 0A", ProtocolWire.Encode(p, m));
 
-            var resp = Wire.Decode(p, "C0 00 02 00 00 00 00 02 00 01 01 01 00 00 AA BB", out int read, lead: 5) as FinsUdpDataFrameMessage;
+            var resp = ProtocolWire.Decode(p, "C0 00 02 00 00 00 00 02 00 01 01 01 00 00 AA BB", out int read, lead: 5) as FinsUdpDataFrameMessage;
             Assert.NotNull(resp);
             Assert.Equal(16, read);
             Assert.Equal(1, resp.SequenceID);
-            Assert.Equal("AA BB", Wire.ToHex(resp.Payload));
+            Assert.Equal("AA BB", ProtocolWire.ToHex(resp.Payload));
 
-            Assert.Null(Wire.Decode(p, "80 00 02 00 00 00 00 02 00 01 01 01 00 00 AA BB", out read, lead: 5));
+            Assert.Null(ProtocolWire.Decode(p, "80 00 02 00 00 00 00 02 00 01 01 01 00 00 AA BB", out read, lead: 5));
             Assert.Equal(2, read);
         }
     }

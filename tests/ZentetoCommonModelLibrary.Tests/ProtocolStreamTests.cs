@@ -5,6 +5,7 @@ using Zenteto.CommonModelLibrary.Communication.Message;
 using Zenteto.CommonModelLibrary.Communication.Message.Common;
 using Zenteto.CommonModelLibrary.Communication.Message.MacTester;
 using Zenteto.CommonModelLibrary.Communication.Message.Modbus;
+using Zenteto.CommonModelLibrary.Communication.Profile.MacTester;
 using Zenteto.CommonModelLibrary.Communication.Protocol;
 using Zenteto.CommonModelLibrary.Communication.Protocol.Stream;
 using Zenteto.CommonModelLibrary.Utils;
@@ -17,7 +18,7 @@ namespace Zenteto.CommonModelLibrary.Tests
 
         static string Text(IStreamProtocol p, string input, out int read)
         {
-            var m = Wire.DecodeAscii(p, input, out read);
+            var m = ProtocolWire.DecodeAscii(p, input, out read);
             return m == null ? null : ((TransferStringMessage)m).Text;
         }
 
@@ -27,11 +28,11 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.Equal("abcdef", Text(new StreamProtocolInfo(Str), "abcdef", out int read));
             Assert.Equal(6, read);
 
-            var bin = Wire.Decode(new StreamProtocolInfo(EnumCommunicationProtocolType.Binary), "01 02 03", out read) as TransferBinaryMessage;
-            Assert.Equal("01 02 03", Wire.ToHex(bin.Payload));
+            var bin = ProtocolWire.Decode(new StreamProtocolInfo(EnumCommunicationProtocolType.Binary), "01 02 03", out read) as TransferBinaryMessage;
+            Assert.Equal("01 02 03", ProtocolWire.ToHex(bin.Payload));
             Assert.Equal(3, read);
 
-            Assert.Null(Wire.Decode(new StreamProtocolInfo(EnumCommunicationProtocolType.None), "01 02 03", out read));
+            Assert.Null(ProtocolWire.Decode(new StreamProtocolInfo(EnumCommunicationProtocolType.None), "01 02 03", out read));
             Assert.Equal(0, read);
         }
 
@@ -47,8 +48,8 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.Equal(1, read);
 
             var crlf = new StreamProtocolInfoWithEndFlag(EnumCommunicationProtocolType.Binary, "\\r\\n");
-            var bin = Wire.Decode(crlf, "01 02 0D 0A 03", out read) as TransferBinaryMessage;
-            Assert.Equal("01 02", Wire.ToHex(bin.Payload));
+            var bin = ProtocolWire.Decode(crlf, "01 02 0D 0A 03", out read) as TransferBinaryMessage;
+            Assert.Equal("01 02", ProtocolWire.ToHex(bin.Payload));
             Assert.Equal(4, read);
         }
 
@@ -94,9 +95,9 @@ namespace Zenteto.CommonModelLibrary.Tests
         public void StreamEncodeAndFifoMatching()
         {
             var p = new StreamProtocolInfo(Str);
-            Assert.Equal("abc", Wire.Ascii(p, new TransferStringMessage("abc", 1)));
-            Assert.Equal("01 02", Wire.Encode(p, new TransferBinaryMessage(Wire.Hex("01 02"), 0, 2, 1)));
-            Assert.Throws<NotImplementedException>(() => Wire.Encode(p, new RequestReadModbusMessage()));
+            Assert.Equal("abc", ProtocolWire.Ascii(p, new TransferStringMessage("abc", 1)));
+            Assert.Equal("01 02", ProtocolWire.Encode(p, new TransferBinaryMessage(ProtocolWire.Hex("01 02"), 0, 2, 1)));
+            Assert.Throws<NotImplementedException>(() => ProtocolWire.Encode(p, new RequestReadModbusMessage()));
 
             var req = new TransferStringMessage("q", 5);
             Assert.False(p.PredicateMatch(req, new TransferStringMessage("a", 0)));
@@ -108,25 +109,25 @@ namespace Zenteto.CommonModelLibrary.Tests
 
         static IctAgentTransferBinaryMessage IctRequest()
         {
-            return new IctAgentTransferBinaryMessage(2, Wire.Hex("AA BB"), 7);
+            return new IctAgentTransferBinaryMessage(2, ProtocolWire.Hex("AA BB"), 7);
         }
 
         [Fact]
         public void IctAgentFrameLayoutAndRoundTrip()
         {
-            var p = new StreamProtocolForIctAgent();
-            var frame = Wire.Hex(Wire.Encode(p, IctRequest()));
+            var p = new MacTesterIctAgentProfile("ict").Protocol;
+            var frame = ProtocolWire.Hex(ProtocolWire.Encode(p, IctRequest()));
             Assert.Equal(15, frame.Length);
-            Assert.Equal("7A 65 6E 74 65 74 6F 04 00 07 02 AA BB", Wire.ToHex(frame.Take(13).ToArray()));
+            Assert.Equal("7A 65 6E 74 65 74 6F 04 00 07 02 AA BB", ProtocolWire.ToHex(frame.Take(13).ToArray()));
             ushort crc = Crc16.Crc16Lbm(frame, 7, 6);
             Assert.Equal(crc >> 8, frame[13]);
             Assert.Equal(crc & 0xFF, frame[14]);
 
-            var resp = Wire.Decode(p, frame, out int read) as IctAgentTransferBinaryMessage;
+            var resp = ProtocolWire.Decode(p, frame, out int read) as IctAgentTransferBinaryMessage;
             Assert.Equal(15, read);
             Assert.Equal(7, resp.SequenceID);
             Assert.Equal(2, resp.Command);
-            Assert.Equal("AA BB", Wire.ToHex(resp.Payload));
+            Assert.Equal("AA BB", ProtocolWire.ToHex(resp.Payload));
             Assert.True(p.PredicateMatch(IctRequest(), resp));
             Assert.False(p.PredicateMatch(new IctAgentTransferBinaryMessage(3, null, 7), resp));
             Assert.False(p.PredicateMatch(new TransferBinaryMessage(frame, 0, 1, 7), resp));
@@ -136,18 +137,18 @@ namespace Zenteto.CommonModelLibrary.Tests
         public void IctAgentFramesBackToBackAndUnfinished()
         {
             var p = new StreamProtocolForIctAgent();
-            var frame = Wire.Hex(Wire.Encode(p, IctRequest()));
-            var second = Wire.Hex(Wire.Encode(p, new IctAgentTransferBinaryMessage(5, Wire.Hex("01"), 8)));
+            var frame = ProtocolWire.Hex(ProtocolWire.Encode(p, IctRequest()));
+            var second = ProtocolWire.Hex(ProtocolWire.Encode(p, new IctAgentTransferBinaryMessage(5, ProtocolWire.Hex("01"), 8)));
             var both = frame.Concat(second).ToArray();
 
-            Assert.Equal(7, Wire.Decode(p, both, out int read).SequenceID);
+            Assert.Equal(7, ProtocolWire.Decode(p, both, out int read).SequenceID);
             Assert.Equal(15, read);
-            var next = Wire.Decode(p, both.Skip(read).ToArray(), out read) as IctAgentTransferBinaryMessage;
+            var next = ProtocolWire.Decode(p, both.Skip(read).ToArray(), out read) as IctAgentTransferBinaryMessage;
             Assert.Equal(14, read);
             Assert.Equal(8, next.SequenceID);
             Assert.Equal(5, next.Command);
 
-            Assert.Null(Wire.Decode(p, frame.Take(14).ToArray(), out read));
+            Assert.Null(ProtocolWire.Decode(p, frame.Take(14).ToArray(), out read));
             Assert.Equal(0, read);
         }
     }
