@@ -25,7 +25,16 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Mitsubishi
 
         [NonSerialized]
         [XmlIgnore]
-        private readonly ConcurrentQueue<ushort> mRequestSequenceIds = new ConcurrentQueue<ushort>();
+        private ConcurrentQueue<ushort> mRequestSequenceIds = new ConcurrentQueue<ushort>();
+
+        /// <summary>
+        /// 反序列化(DataContract)不执行字段初始化, 在设置 IsFifoMode 之前建立队列
+        /// </summary>
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            mRequestSequenceIds = new ConcurrentQueue<ushort>();
+        }
 
         [DataMember]
         [XmlAttribute]
@@ -224,6 +233,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Mitsubishi
             ushort endInfoCode = AbstractMessageContentBase.ReadWord(buffer, ref offset, 2, this.DataFmt);
 
             ResponseMitsubishiMcMessage reqmsg = new ResponseMitsubishiMcMessage((ushort)0);
+            reqmsg.EndCode = endInfoCode;
 
             int iVal = datalength - 2;
             if (iVal > startoffset + length - offset)
