@@ -1,16 +1,12 @@
 using System;
 using System.ComponentModel;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using Zenteto.CommonModelLibrary.Attr;
-using Zenteto.CommonModelLibrary.Base;
-using Zenteto.CommonModelLibrary.Components;
 using Zenteto.CommonModelLibrary.Model;
-using Zenteto.CommonModelLibrary.Model.Args;
+using Zenteto.CommonModelLibrary.Model.Data;
 using Zenteto.Logging;
-using XmlIgnoreAttribute = System.Xml.Serialization.XmlIgnoreAttribute;
 
 namespace Zenteto.CommonModelLibrary.Settings
 {
@@ -22,13 +18,8 @@ namespace Zenteto.CommonModelLibrary.Settings
     [ComVisible(true)]
     [DataContract]
     [TypeConverter(typeof(ExpandableObjectConverter))]
-    public abstract class AbstractProfileSettings : ZentetoFieldToPropertyTypeDescriptor, INodeCloneAble, IZentetoNotifyPropertyValueChanged, INotifyPropertyChanged
+    public abstract class AbstractProfileSettings : AbstractCustomSerialize
     {
-        [NonSerialized]
-        [XmlIgnore]
-        [IgnoreDataMember]
-        private PropertyChangedEventHandler _propertyChanged;
-
         private int mVersionCode = 0;
 
         /// <summary>
@@ -54,12 +45,7 @@ namespace Zenteto.CommonModelLibrary.Settings
         {
         }
 
-        /// <summary>
-        /// 克隆一个新的对象实例
-        /// </summary>
-        public abstract INodeCloneAble Clone();
-
-        public virtual void CopyFrom(INodeCloneAble obj, bool deepclone)
+        public override void CopyFrom(INodeCloneAble obj, bool deepclone)
         {
             if (obj == null) return;
             if (obj is AbstractProfileSettings)
@@ -99,30 +85,5 @@ namespace Zenteto.CommonModelLibrary.Settings
         {
             LoggerFactory.GetLogger(GetType()).Infof("{0} upgrade from version {1} to {2}", GetType().Name, currentVersion, GetLastVersionCode());
         }
-
-        #region INotifyPropertyChanged 成员
-        public event PropertyChangedEventHandler PropertyChanged
-        {
-            add { this._propertyChanged += value; }
-            remove { this._propertyChanged -= value; }
-        }
-
-        protected virtual void NotifyPropertyChanged(object oldvalue, object newvalue, [CallerMemberName] string propertyName = "")
-        {
-            this.NotifyPropertyValueChangedEventHandler(this, new ZentetoPropertyValueChangedEventArgs(propertyName, oldvalue, newvalue));
-        }
-        #endregion
-
-        #region IZentetoNotifyPropertyValueChanged 成员
-        public virtual void NotifyPropertyValueChangedEventHandler(object sender, PropertyChangedEventArgs e)
-        {
-            _propertyChanged?.Invoke(sender, e);
-
-            if (this.GetParentPropertyTypeDescriptor() is IZentetoNotifyPropertyValueChanged)
-            {
-                (this.GetParentPropertyTypeDescriptor() as IZentetoNotifyPropertyValueChanged).NotifyPropertyValueChangedEventHandler(sender, e);
-            }
-        }
-        #endregion
     }
 }
