@@ -5,7 +5,6 @@ using Zenteto.CommonModelLibrary.Attr;
 using Zenteto.CommonModelLibrary.Model;
 using Zenteto.CommonModelLibrary.Model.Vision;
 using Zenteto.CommonModelLibrary.Users;
-using Zenteto.Logging;
 
 namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Vision
 {
@@ -244,31 +243,9 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Vision
 
         #endregion
 
-        public override void CheckAndInitialize(object obj_parent)
-        {
-            base.CheckAndInitialize(obj_parent);
-        }
-
         public override AbstractTaskFlowModuleBase GenerateTaskFlowModule()
         {
-            if (!string.IsNullOrEmpty(CustomModuleTypeName))
-            {
-                Type t = Type.GetType(CustomModuleTypeName, false, true);
-                if (t != null)
-                {
-                    try
-                    {
-                        return Activator.CreateInstance(t, this) as AbstractTaskFlowModuleBase;
-                    }
-                    catch (Exception ex)
-                    {
-                        LoggerFactory.GetLogger(GetType()).Warnf(
-                            "GenerateTaskFlowModule(5), name:'{0}', exception:{1}", CustomModuleTypeName, ex.ToString());
-                    }
-                }
-            }
-
-            return GenerateTaskFlowModule("ZentetoCommonDeviceCommunicate",
+            return GenerateTaskFlowModuleByCustomModule() ?? GenerateTaskFlowModule("ZentetoCommonDeviceCommunicate",
                 "Zenteto.CommonDeviceCommunicate.Machine.TaskFlow.Module.Vision.RunVisionAlgorithmTaskFlowModule");
         }
     }
