@@ -31,6 +31,12 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.Equal("AB", str.Value);
 
             Assert.False(new IntMessageContent().TryCommaDecode(text));
+
+            Assert.True(new StringMessageContent(Fmt.SwapOrder | Fmt.StringAutoTrim, 8) { Value = "ABCD" }.TryCommaEncode(out text));
+            Assert.StartsWith("StringMessageContent, SwapOrder, StringAutoTrim, 8, ", text);
+            str = new StringMessageContent();
+            Assert.True(str.TryCommaDecode(text));
+            Assert.Equal(new object[] { Fmt.SwapOrder | Fmt.StringAutoTrim, 8, "ABCD" }, new object[] { str.DataFmt, str.ContentByteCount, str.Value });
         }
 
         [Fact]

@@ -430,6 +430,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Content
             {
                 if (idx >= items.Length) break;
                 string text = items[idx++].Trim();
+                while (pd.PropertyType.IsEnum && idx < items.Length && Enum.IsDefined(pd.PropertyType, items[idx].Trim())) text += ", " + items[idx++].Trim(); // [Flags]枚举以", "连接各标志
                 if (!pd.GetPropertyInfo().CanWrite) continue;
                 pd.Value = pd.PropertyType.IsEnum ? Enum.Parse(pd.PropertyType, text) : Convert.ChangeType(text, pd.PropertyType);
             }
