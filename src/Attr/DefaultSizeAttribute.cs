@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Reflection;
 using System.Runtime.InteropServices;
 
@@ -13,6 +14,8 @@ namespace Zenteto.CommonModelLibrary.Attr
     public class DefaultSizeAttribute : Attribute
     {
         public int Value { get; set; }
+
+        private static readonly ConcurrentDictionary<Type, int> gAssignedValues = new ConcurrentDictionary<Type, int>();
 
         public DefaultSizeAttribute(int size)
         {
@@ -75,6 +78,9 @@ namespace Zenteto.CommonModelLibrary.Attr
         {
             if (obj == null)
                 return 0;
+            int assigned;
+            if (gAssignedValues.TryGetValue(obj, out assigned))
+                return assigned;
             object[] attributes = obj.GetCustomAttributes(typeof(DefaultSizeAttribute), true);
 
             if (attributes != null && attributes.Length > 0)
@@ -100,7 +106,7 @@ namespace Zenteto.CommonModelLibrary.Attr
 
             if (attributes != null && attributes.Length > 0)
             {
-                (attributes[0] as DefaultSizeAttribute).Value = value;
+                gAssignedValues[obj] = value;
                 return true;
             }
             else
