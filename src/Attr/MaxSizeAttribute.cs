@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Reflection;
 using System.Runtime.InteropServices;
 
@@ -12,6 +13,8 @@ namespace Zenteto.CommonModelLibrary.Attr
     public class MaxSizeAttribute : Attribute
     {
         public int Value { get; set; }
+
+        private static readonly ConcurrentDictionary<Type, int> gAssignedValues = new ConcurrentDictionary<Type, int>();
 
         public MaxSizeAttribute(int size)
         {
@@ -30,7 +33,10 @@ namespace Zenteto.CommonModelLibrary.Attr
             }
             else if (pi.PropertyType.IsValueType)
             {
-                return Marshal.SizeOf(pi.PropertyType);
+                Type t = Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType;
+                if (t.IsEnum)
+                    t = Enum.GetUnderlyingType(t);
+                return Marshal.SizeOf(t);
             }
             else
             {
@@ -42,6 +48,9 @@ namespace Zenteto.CommonModelLibrary.Attr
         {
             if (obj == null)
                 return 0;
+            int assigned;
+            if (gAssignedValues.TryGetValue(obj, out assigned))
+                return assigned;
             object[] attributes = obj.GetCustomAttributes(typeof(MaxSizeAttribute), false);
 
             if (attributes != null && attributes.Length > 0)
@@ -71,6 +80,7 @@ namespace Zenteto.CommonModelLibrary.Attr
             if (attributes != null && attributes.Length > 0)
             {
                 (attributes[0] as MaxSizeAttribute).Value = value;
+                gAssignedValues[obj] = value;
                 return true;
             }
             else
