@@ -146,7 +146,7 @@ namespace Zenteto.CommonModelLibrary.Common
             var a1 = typeof(TBase).Assembly;
             InitAssemblyClazz(a1);
 
-            var ca = Assembly.GetCallingAssembly();
+            var ca = GetType().Assembly;
             if (!ca.Equals(a1))
             {
                 InitAssemblyClazz(ca);
