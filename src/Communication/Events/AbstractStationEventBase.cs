@@ -174,6 +174,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Events
             {
                 Props = t.Props;
                 mEventCode = t.mEventCode;
+                mRefDeviceName = t.mRefDeviceName;
                 EventContainer = t.EventContainer;
             }
         }
