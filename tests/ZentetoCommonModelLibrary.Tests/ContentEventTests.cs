@@ -48,6 +48,13 @@ namespace Zenteto.CommonModelLibrary.Tests
         public override INodeCloneAble Clone() { return new ContentTestRecord(this); }
     }
 
+    /// <summary>A PLC event as an application subclasses it to lay its data area after the previous event's.</summary>
+    public class ContentTestPlcEvent : PlcStationEventMessage
+    {
+        public AbstractStationEventBase Previous;
+        public override void ReorderStationEvents(LinkedListNode<AbstractStationEventBase> prev) { Previous = prev.Value; }
+    }
+
     public class ContentEventTests
     {
         private static MessageContentTypeConverterManager Factory
@@ -185,6 +192,12 @@ namespace Zenteto.CommonModelLibrary.Tests
 
             var before = new PlcStationEventMessage(CommunicateEventCode.HeartBeat);
             Assert.Equal(new[] { before, checkOut, integer }, container.ReorderStationEvents(new List<AbstractStationEventBase> { before }));
+            var chain = new PlcStationEventContainer();
+            var first = new ContentTestPlcEvent();
+            var second = new ContentTestPlcEvent();
+            chain.Events.AddRange(new[] { first, second });
+            chain.ReorderStationEvents(new List<AbstractStationEventBase> { before });
+            Assert.Equal(new[] { before, first }, new[] { first.Previous, second.Previous });
         }
 
         [Fact]

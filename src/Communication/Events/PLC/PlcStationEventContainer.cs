@@ -142,17 +142,18 @@ namespace Zenteto.CommonModelLibrary.Communication.Events.PLC
                 }
                 iter = all_list.Last;
             }
-            //从第二个事件开始重新设置数据区的偏移(与preview的接续部分)
-            if (iter != null)
-            {
-                iter = iter.Next;
-            }
             if (Events.Count > 0)
             {
                 foreach (var e in Events)
                 {
                     all_list.AddLast(e);
                 }
+            }
+            //从第二个事件开始重新设置数据区的偏移(与preview的接续部分)
+            iter = (iter != null) ? iter : all_list.First;
+            if (iter != null)
+            {
+                iter = iter.Next;
             }
             while (iter != null)
             {
