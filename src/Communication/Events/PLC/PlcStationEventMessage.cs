@@ -235,9 +235,13 @@ namespace Zenteto.CommonModelLibrary.Communication.Events.PLC
             base.OnEventCodePropertyChanged();
             if (EventCode != CommunicateEventCode.None)
             {
+                if (mReqContent == null)
+                    mReqContent = new PlcMessageContent { DataFmt = mDataFmt };
                 mReqContent.EventCode = EventCode;
                 mReqContent.Value = UserClazzTypeManager<MessageContentTypeConverterManager, AbstractMessageContentBase>.Instance().CreateRequestMessage(EventCode);
                 mReqContent.CheckAndInitialize(this);
+                if (mRespContent == null)
+                    mRespContent = new PlcMessageContent { DataFmt = mDataFmt };
                 mRespContent.EventCode = EventCode;
                 mRespContent.Value = UserClazzTypeManager<MessageContentTypeConverterManager, AbstractMessageContentBase>.Instance().CreateResponseMessage(EventCode);
                 mRespContent.CheckAndInitialize(this);
