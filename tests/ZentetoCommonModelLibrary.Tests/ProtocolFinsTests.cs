@@ -119,6 +119,7 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.Equal(30, read);
             Assert.True(ok.IsSuccess());
             Assert.Equal(2, ok.SequenceID);
+            Assert.True(w.ToResponse().IsWriteMode());
         }
 
         [Fact]

@@ -671,7 +671,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Message.Fins
             newinfo.SA1 = newinfo.DA1;
             newinfo.DA1 = temp;
             newinfo.RegisterAddress = 0;
-            newinfo.SetWriteMode(false);
+            newinfo.SetWriteMode(this.IsWriteMode());
             newinfo.SetAsResponse();
 
             return newinfo;
