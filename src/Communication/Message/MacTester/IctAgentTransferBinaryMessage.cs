@@ -49,6 +49,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Message.MacTester
         /// <param name="uid">帧中的序号</param>
         public IctAgentTransferBinaryMessage(byte[] buffer, int offset, int datalength, byte uid) : base(uid)
         {
+            this.Command = buffer[offset - 1];
             int count = Math.Max(0, datalength - 2);
             this.Payload = new byte[count];
             Array.Copy(buffer, offset, this.Payload, 0, count);
