@@ -69,7 +69,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Message.Motion
             {
                 MotionIoStatusMessage src = (obj as MotionIoStatusMessage);
                 this.Input = src.Input;
-                this.Value = src.Value;
+                this.Value = (deepclone && src.Value != null) ? new Dictionary<ushort, bool>(src.Value) : src.Value;
             }
             return base.CopyFrom(obj, deepclone);
         }
