@@ -105,7 +105,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Message.ZentetoRobot
             }
             (this.Coordinate as PointXY).Y = xxData;
 
-            if (data_array.Length > offset)
+            if (data_array.Length > offset && axis_count >= 3)
             {
                 xxData = 0;
                 if (!Double.TryParse(data_array[offset++], out xxData))
