@@ -316,7 +316,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol
                 this.CopyFrom(obj, false);
                 return true;
             }
-            return true;
+            return false;
         }
 
         public AbstractTransferMessageBase Decode(System.ArraySegment<byte> buffer, out int readlength)
