@@ -240,8 +240,8 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol
 				InitAssemblyClazz(a1);
 			}
 
-			var ca = System.Reflection.Assembly.GetCallingAssembly();
-			if (!ca.Equals(a1))
+			var ca = System.Reflection.Assembly.GetEntryAssembly();
+			if (!Equals(ca, a1))
             {
 				InitAssemblyClazz(ca);
 			}
