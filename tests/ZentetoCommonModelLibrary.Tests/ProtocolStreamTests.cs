@@ -77,6 +77,8 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.Equal(5, read);
             Assert.Equal("abc", Text(p, "x@abc", out read));
             Assert.Equal(5, read);
+            Assert.Equal("abc", Text(p, "x@abc@", out read));
+            Assert.Equal(5, read);
             Assert.Null(Text(p, "xyz", out read));
             Assert.Equal(0, read);
         }

@@ -115,7 +115,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Stream
 
                 int sidx = offset;
                 int begin = -1, end = -1;
-                while (sidx < offsetend)
+                while (sidx <= offsetend)
                 {
                     if (buffer.Mark(offset, length, sidx, headByte))
                     {
