@@ -112,7 +112,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.ZentetoRobot
 						if (int.TryParse(ary[2], out mode))
 						{
 							int s = 0;
-							if (int.TryParse(ary[3], out s))
+							if (ary.Length > 3 && int.TryParse(ary[3], out s))
 							{
 								msg = new ZentetoRobotSwitchModeMessage((EnumMachineMode)mode, s);
 							}
@@ -125,7 +125,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.ZentetoRobot
 						if (int.TryParse(ary[2], out status))
 						{
 							int errorCode = 0;
-							if (int.TryParse(ary[3], out errorCode))
+							if (ary.Length > 3 && int.TryParse(ary[3], out errorCode))
 							{
 								msg = new ZentetoRobotStatusMessage((EnumMachineStatus)status, errorCode);
 							}
