@@ -69,6 +69,7 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.False(packet.IsResponseTimeout());
             packet.WaitResponseTimeout = 50;
             Assert.True(packet.IsResponseTimeout());
+            Assert.True(packet.Clone().IsResponseTimeout());
 
             var resp = new ResponseReadModbusMessage(1);
             packet.SetResult(resp);

@@ -197,7 +197,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Transfer.Stream
             this.AllowRetryCount = other.AllowRetryCount;
             this.SentTimeTicks = other.SentTimeTicks;
             this.ReceivedTimeTicks = other.ReceivedTimeTicks;
-            this.Value = other.Value;
+            this.WaitResponseTimeout = other.WaitResponseTimeout;
             this.SentSize = other.SentSize;
             this.RespValue = other.RespValue;
 
