@@ -438,7 +438,7 @@ namespace Zenteto.CommonModelLibrary.Components
 
             if (pi != null)
             {
-                _myValue = pi.GetValue(CurrentObject, null);
+                _myValue = pi.CanRead ? pi.GetValue(CurrentObject, null) : null;
                 _displayNameAttr = pi.Name;
                 if ((pi.CanRead == false) ||
                     (!pi.PropertyType.IsSerializable))
@@ -590,7 +590,14 @@ namespace Zenteto.CommonModelLibrary.Components
                 {
                     if (PropertyType.IsValueType)
                     {
-                        this.DefaultSize = System.Runtime.InteropServices.Marshal.SizeOf(this.PropertyType);
+                        try
+                        {
+                            this.DefaultSize = System.Runtime.InteropServices.Marshal.SizeOf(this.PropertyType);
+                        }
+                        catch (ArgumentException)
+                        {
+                            this.DefaultSize = 0;
+                        }
                     }
                     else if (typeof(AbstractMessageContentBase).IsAssignableFrom(this.PropertyType))
                     {
