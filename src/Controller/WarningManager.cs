@@ -160,10 +160,14 @@ namespace Zenteto.CommonModelLibrary.Controller
 
         private void notifyConsumerStart(WarningItemInfo info)
         {
+            List<KeyValuePair<IWarningConsumer, LinkedList<WarningItemInfo>>> consumerList;
             lock (mWarningConsumerList)
             {
+                consumerList = new List<KeyValuePair<IWarningConsumer, LinkedList<WarningItemInfo>>>(mWarningConsumerList);
+            }
+            {
                 // 由于消费者会注册进来，就有可能导致枚举器会报错;
-                foreach (var item in mWarningConsumerList)
+                foreach (var item in consumerList)
                 {
                     if ((info.WarningStyle & item.Key.SupportStyle) == 0)
                     {
@@ -185,7 +189,10 @@ namespace Zenteto.CommonModelLibrary.Controller
                         {
                             if (info.RequestStart(item.Key))
                             {
-                                item.Value.AddFirst(info);
+                                lock (mWarningConsumerList)
+                                {
+                                    item.Value.AddFirst(info);
+                                }
                                 return;
                             }
                             else
@@ -199,7 +206,10 @@ namespace Zenteto.CommonModelLibrary.Controller
                             if (ex is ObjectDisposedException)
                             {
                                 //由于通知的消费者，FORM已经不存在，因此得注销消费者
-                                mWarningConsumerList.Remove(item.Key);
+                                lock (mWarningConsumerList)
+                                {
+                                    mWarningConsumerList.Remove(item.Key);
+                                }
                                 return;
                             }
                         }
