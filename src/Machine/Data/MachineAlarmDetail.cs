@@ -167,6 +167,10 @@ namespace Zenteto.CommonModelLibrary.Machine.Data
 
         public override int GetHashCode()
         {
+            if (AlarmCode != 0)
+            {
+                return AlarmCode.GetHashCode();
+            }
             return base.GetHashCode();
         }
 
