@@ -298,7 +298,7 @@ namespace Zenteto.CommonModelLibrary.Machine.Data
                 mCameraResultList.Clear();
                 foreach(var item in m.mCameraResultList)
                 {
-                    mCameraResultList.TryAdd(item.Key, item.Value);
+                    mCameraResultList.TryAdd(item.Key, deepclone ? item.Value.Clone() as VisionAlgorithmOperateResult : item.Value);
                 }
             }
         }
@@ -500,7 +500,10 @@ namespace Zenteto.CommonModelLibrary.Machine.Data
                 {
                     VisionAlgorithmOperateResult result = new VisionAlgorithmOperateResult();
                     result.CopyFrom(item.Value, true);
-                    mCameraResultList.TryAdd(item.Key, result);
+                    if (mCameraResultList.TryAdd(item.Key, result))
+                    {
+                        changed = true;
+                    }
                 }
             }
 
