@@ -282,7 +282,7 @@ namespace Zenteto.CommonModelLibrary.Machine.Profile
             }
             set
             {
-                mMachineAlarms.Clear();
+                (mMachineAlarms ?? (mMachineAlarms = new List<MachineAlarmDetail>())).Clear();
                 if (value != null && value.Count > 0)
                 {
                     mMachineAlarms.AddRange(value);
