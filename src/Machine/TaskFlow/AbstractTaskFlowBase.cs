@@ -217,6 +217,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow
                 {
                     var oldmode = mRunMode;
                     mRunMode = value;
+                    OnRunModeChanged(oldmode, value);
                     NotifyPropertyChanged(oldmode, value);
                 }
             }
@@ -486,11 +487,13 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow
         /// </summary>
         public void NotifyStateChanged()
         {
+            var mode = this.RunMode;
+            var state = this.Status;
             ThreadPool.QueueUserWorkItem((_) =>
                                              {
                                                  try
                                                  {
-                                                     doNotifyStateChanged(this, this.RunMode, this.Status);
+                                                     doNotifyStateChanged(this, mode, state);
                                                  }
                                                  catch (Exception e)
                                                  {
