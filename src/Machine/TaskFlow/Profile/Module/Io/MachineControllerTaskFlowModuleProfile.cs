@@ -444,7 +444,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
                 }
             }
 
-            return GenerateTaskFlowModule("ZentetoCommonDeviceCommunicate", "Zenteto.CommonDeviceCommunicate.Machine.TaskFlow.Module.Io.InputTaskFlowModule");
+            return GenerateTaskFlowModule("ZentetoCommonDeviceCommunicate", "Zenteto.CommonDeviceCommunicate.Machine.TaskFlow.Module.Io.MachineControllerTaskFlowModule");
         }
 
     }
