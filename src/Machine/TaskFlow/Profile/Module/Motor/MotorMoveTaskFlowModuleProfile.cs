@@ -165,7 +165,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Motor
                 mBackHomeMode = profile.BackHomeMode;
                 if (profile.MoveProfile != null)
                 {
-                    if (deepclone)
+                    if (deepclone || mMoveProfile == null)
                     {
                         mMoveProfile = profile.MoveProfile.Clone() as MotorMoveProfile;
                     }
