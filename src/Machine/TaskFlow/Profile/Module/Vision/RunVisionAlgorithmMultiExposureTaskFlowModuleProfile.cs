@@ -110,6 +110,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Vision
             }
         }
 
+        [DataMember]
         [Attr.Description("是否启用二号光源")]
         [DisplayName("二号光源控制方式")]
         [Category("光源2")]
@@ -176,6 +177,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Vision
             }
         }
 
+        [DataMember]
         [Attr.Description("是否启用三号光源")]
         [DisplayName("三号光源控制方式")]
         [Category("光源3")]
@@ -244,6 +246,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Vision
             }
         }
 
+        [DataMember]
         [Attr.Description("是否启用四号光源")]
         [DisplayName("四号光源控制方式")]
         [Category("光源4")]
