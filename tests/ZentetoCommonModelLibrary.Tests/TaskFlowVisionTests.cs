@@ -81,7 +81,7 @@ namespace Zenteto.CommonModelLibrary.Tests
         public void RunTimesAreKeptForTheLast200Runs()
         {
             var a = Algo();
-            Assert.Throws<InvalidOperationException>(() => a.RunElapsedTimeMax);
+            Assert.Equal(0, a.RunElapsedTimeMax);
             Assert.Equal(0, a.RunElapsedTimeLast);
 
             a.Body = () => { Thread.Sleep(120); return VisionAlgorithmOperateResult.CreateSuccessResult(); };

@@ -148,13 +148,13 @@ namespace Zenteto.CommonModelLibrary.Machine.Vision
         public virtual bool IsRunning { get { return !mRunningSignalEvent.IsSet; } }
         #endregion
 
-        public virtual Int64 RunElapsedTimeMax { get { return mRunElapsedTimeList.Max(); } }
+        public virtual Int64 RunElapsedTimeMax { get { lock (mRunElapsedTimeList) { return mRunElapsedTimeList.DefaultIfEmpty().Max(); } } }
 
-        public virtual Int64 RunElapsedTimeMin { get { return mRunElapsedTimeList.Min(); } }
+        public virtual Int64 RunElapsedTimeMin { get { lock (mRunElapsedTimeList) { return mRunElapsedTimeList.DefaultIfEmpty().Min(); } } }
 
-        public virtual Int64 RunElapsedTimeAverage { get { return Convert.ToInt64(mRunElapsedTimeList.Average()); } }
+        public virtual Int64 RunElapsedTimeAverage { get { lock (mRunElapsedTimeList) { return Convert.ToInt64(mRunElapsedTimeList.DefaultIfEmpty().Average()); } } }
 
-        public virtual Int64 RunElapsedTimeLast { get { return mRunElapsedTimeList.LastOrDefault(); } }
+        public virtual Int64 RunElapsedTimeLast { get { lock (mRunElapsedTimeList) { return mRunElapsedTimeList.LastOrDefault(); } } }
 
         [NonSerialized]
         [Browsable(false)]
