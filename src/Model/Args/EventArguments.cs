@@ -117,7 +117,7 @@ namespace Zenteto.CommonModelLibrary.Model.Args
 
             if (BinaryUtil.IsNumeric(obj.GetType()) || obj is EnumCommandMessage)
             {
-                if (this.Command == ((uint)obj))
+                if (this.Command == Convert.ToDouble(obj))
                 {
                     return true;
                 }
@@ -469,7 +469,7 @@ namespace Zenteto.CommonModelLibrary.Model.Args
 
             if (BinaryUtil.IsNumeric(obj.GetType()) || obj is EnumCommandMessage)
             {
-                if (this.Command == ((uint)obj))
+                if (this.Command == Convert.ToDouble(obj))
                 {
                     return true;
                 }
