@@ -246,7 +246,13 @@ namespace Zenteto.CommonModelLibrary.Model
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = Flag.GetHashCode();
+                hash = (hash * 397) ^ BeginAddress.GetHashCode();
+                hash = (hash * 397) ^ DataSize.GetHashCode();
+                return hash;
+            }
         }
 
 
