@@ -156,7 +156,7 @@ namespace Zenteto.CommonModelLibrary.Model.DataStore
         {
             this.Name = name;
         }
-        public ColumnInfo(string name, DbOptionsKeys keys)
+        public ColumnInfo(string name, DbOptionsKeys keys) : this()
         {
             this.Name = name;
             this.Keys = keys;
