@@ -105,7 +105,12 @@ namespace Zenteto.CommonModelLibrary.Model.Vision
             {
                 RequestRunVisionImageProcessTraceInfo other = obj as RequestRunVisionImageProcessTraceInfo;
                 if (null != other.ProcessResultDetail && other.ProcessResultDetail.Count > 0)
+                {
                     ProcessResultDetail = new List<VisionAlgorithmResultInfo>(other.ProcessResultDetail);
+                    if (deepclone)
+                        for (int i = 0; i < ProcessResultDetail.Count; i++)
+                            ProcessResultDetail[i] = ProcessResultDetail[i].Clone() as VisionAlgorithmResultInfo;
+                }
                 else
                 {
                     if (null == ProcessResultDetail) ProcessResultDetail = new List<VisionAlgorithmResultInfo>();
