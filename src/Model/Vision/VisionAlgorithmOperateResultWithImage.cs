@@ -76,11 +76,6 @@ namespace Zenteto.CommonModelLibrary.Model.Vision
             if (obj is VisionAlgorithmOperateResultWithImage)
             {
                 VisionAlgorithmOperateResultWithImage temp = obj as VisionAlgorithmOperateResultWithImage;
-                if (Image != null)
-                {
-                    Image.Dispose();
-                }
-
                 if (deepclone)
                 {
                     if (temp.Image != null)
