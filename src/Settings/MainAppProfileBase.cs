@@ -243,7 +243,7 @@ namespace Zenteto.CommonModelLibrary.Settings
             }
         }
 
-        private int mNetworkDiscoveryListenPort;
+        private int mNetworkDiscoveryListenPort = 20185;
 
         private int mNetworkDiscoveryInterval = 30000;
         [DataMember]
