@@ -208,7 +208,7 @@ namespace Zenteto.CommonModelLibrary.Threading.Pools
                 {
                     allowCreateThread = true;// 必须开新线程来执行
                 }
-                else if (mThreadList.Count <= MaxThreadSize)
+                else if (mThreadList.Count < MaxThreadSize)
                 {
                     int idleCount = 0;
                     for (var p = this.mThreadList.First; p != null; p = p.Next)
@@ -238,6 +238,7 @@ namespace Zenteto.CommonModelLibrary.Threading.Pools
                     sLog.Infof(
                         "addTask(4-5), task:{0},{1}, allowCreateThread:{2}, thread.Handle:{3:X8}",
                          task.Name, task.ToString(), allowCreateThread, thread.ThreadHandle.GetHashCode());
+                    this.mThreadList.AddFirst(thread);// 添加线程到框架中
                     thread.doStart();
                     mSemaphoreCounter.Release();
                 }
@@ -341,7 +342,7 @@ namespace Zenteto.CommonModelLibrary.Threading.Pools
             ThreadImpl th = (ThreadImpl)stateInfo;
             LinkedListNode<ThreadImpl> p = null;
             Monitor.Enter(this.mThreadList);
-            p = this.mThreadList.AddFirst(th);// 添加线程到框架中
+            p = this.mThreadList.Find(th) ?? this.mThreadList.AddFirst(th);// 查找已添加到框架中的线程
             Monitor.Exit(this.mThreadList);
 
             long lastExecutTime = DateTime.UtcNow.Ticks;
