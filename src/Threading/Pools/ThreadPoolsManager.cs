@@ -100,7 +100,9 @@ namespace Zenteto.CommonModelLibrary.Threading.Pools
                     {
                         if (mThreadList.Count > MinThreadSize)
                         {
-                            break;
+                            mThreadList.Remove(self);
+                            Interlocked.Decrement(ref mIdleCount);
+                            return;
                         }
                     }
                     finally
