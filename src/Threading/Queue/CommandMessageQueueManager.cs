@@ -119,10 +119,17 @@ namespace Zenteto.CommonModelLibrary.Threading.Queue
         /// </summary>
         public void Dispose()
         {
-            mIsDisposed = true;
+            lock (mDelayItemList)
+            {
+                if (mIsDisposed) return;
+                mIsDisposed = true;
+            }
             mSemaphoreCounter.Release();
             onDisposed();
-            mSemaphoreCounter.Dispose();
+            lock (mDelayItemList)
+            {
+                mSemaphoreCounter.Dispose();
+            }
         }
 
         protected virtual void onDisposed()
@@ -390,10 +397,10 @@ namespace Zenteto.CommonModelLibrary.Threading.Queue
                 }
 
                 checkMaxLimitedAndRemoveFirst();
-            }
 
-            // 命令消息队列有消息了，又可以出队了，设置队列可以工作了
-            mSemaphoreCounter.Release();
+                // 命令消息队列有消息了，又可以出队了，设置队列可以工作了
+                if (!mIsDisposed) mSemaphoreCounter.Release();
+            }
         }
 
         /// <summary>
@@ -447,7 +454,7 @@ namespace Zenteto.CommonModelLibrary.Threading.Queue
 
                 checkMaxLimitedAndRemoveFirst();
                 // 命令消息队列有消息了，又可以出队了，设置队列可以工作了
-                mSemaphoreCounter.Release();
+                if (!mIsDisposed) mSemaphoreCounter.Release();
             }
         }
 
@@ -493,7 +500,7 @@ namespace Zenteto.CommonModelLibrary.Threading.Queue
 
                 checkMaxLimitedAndRemoveFirst();
                 // 命令消息队列有消息了，又可以出队了，设置队列可以工作了
-                mSemaphoreCounter.Release();
+                if (!mIsDisposed) mSemaphoreCounter.Release();
             }
 
             return true;
