@@ -104,7 +104,8 @@ namespace Zenteto.CommonModelLibrary.Threading.Queue
         {
             mIsDisposed = true;
 
-            mSemaphoreCounter.Release();
+            try { mSemaphoreCounter.Release(int.MaxValue - mSemaphoreCounter.CurrentCount); }
+            catch (Exception) { }
 
             OnDisposed();
 
