@@ -65,12 +65,16 @@ namespace Zenteto.CommonModelLibrary.Threading.Queue
         {
             mIsDisposed = true;
 
+            Monitor.Enter(mCacheItemList);
             mCacheItemList.Clear();
+            Monitor.Exit(mCacheItemList);
             mSemaphoreCounter.Set();
 
             OnDisposed();
 
+            Monitor.Enter(mCacheItemList);
             mSemaphoreCounter.Dispose();
+            Monitor.Exit(mCacheItemList);
         }
 
         /// <summary>
@@ -628,7 +632,11 @@ namespace Zenteto.CommonModelLibrary.Threading.Queue
             }
             finally
             {
-                if (mCacheItemList.Count > 0)
+                if (mIsDisposed)
+                {
+                    // 해제된 대기 객체는 건드리지 않는다
+                }
+                else if (mCacheItemList.Count > 0)
                 {
                     mSemaphoreCounter.Set();
                 }
