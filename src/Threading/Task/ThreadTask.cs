@@ -405,19 +405,21 @@ namespace Zenteto.CommonModelLibrary.Threading.Task
         /// <param name="thread">线程工作项线程</param>
         internal void Execute(ThreadImpl thread)
         {
-            lock (mLocker)
-            {
-                mCurrentThread = thread.ThreadHandle;
-            }
+            int prevStatus = IDLE;
             try
             {
-                if (Interlocked.CompareExchange(ref mThreadTaskStatus, RUNNING, IDLE) != IDLE)
+                if ((prevStatus = Interlocked.CompareExchange(ref mThreadTaskStatus, RUNNING, IDLE)) != IDLE)
                 {
                     //可能重复进入
                     Info(String.Format("Task(1) {0} status:{1}, can't run again...", Name, mThreadTaskStatus));
                     throw new ObjectDisposedException(
                         String.Format("Task({0}) status:{1}, task has disposed, can't run again...", Name,
                                       mThreadTaskStatus));
+                }
+
+                lock (mLocker)
+                {
+                    mCurrentThread = thread.ThreadHandle;
                 }
 
                 if (mWaitingExitEvent != null)
@@ -446,14 +448,17 @@ namespace Zenteto.CommonModelLibrary.Threading.Task
             }
             finally
             {
-                lock (mLocker)
+                if (prevStatus != RUNNING)
                 {
-                    mCurrentThread = null;
+                    lock (mLocker)
+                    {
+                        mCurrentThread = null;
+                    }
+                    onTaskStoped(this.UserData);
+                    notifyTaskStatusChangedListener((ThreadTaskStatus)Interlocked.Exchange(ref mThreadTaskStatus, FINISHED), ThreadTaskStatus.Finished);
+                    mWaitingExitEvent.Set();
+                    Info(String.Format("Task(3) {0} finished from thread:0x{1:X8}", Name, thread.GetHashCode()));
                 }
-                onTaskStoped(this.UserData);
-                notifyTaskStatusChangedListener((ThreadTaskStatus)Interlocked.Exchange(ref mThreadTaskStatus, FINISHED), ThreadTaskStatus.Finished);
-                mWaitingExitEvent.Set();
-                Info(String.Format("Task(3) {0} finished from thread:0x{1:X8}", Name, thread.GetHashCode()));
             }
             Info(String.Format("<<<<Task() {0} released from thread:0x{1:X8}<<<<<<<<<<<", Name, thread.GetHashCode()));
         }
