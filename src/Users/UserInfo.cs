@@ -231,7 +231,7 @@ namespace Zenteto.CommonModelLibrary.Users
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ID == null ? 0 : ID.GetHashCode();
         }
 
         public bool IsSupportManger(UserRoleTypeEnum userRoleTypeEnum)
