@@ -19,6 +19,26 @@ namespace Zenteto.CommonModelLibrary.Utils.Serializer
             return types.Values.ToArray();
         }
 
+        private static readonly Dictionary<string, XmlSerializer> gXmlSerializerCache = new Dictionary<string, XmlSerializer>();
+
+        private static XmlSerializer GetCachedXmlSerializer(Type t, XmlAttributeOverrides attr_over, Type[] externTypes)
+        {
+            string key = t.AssemblyQualifiedName + "|" + string.Join("|", externTypes.Select(x => x.AssemblyQualifiedName).ToArray());
+            lock (gXmlSerializerCache)
+            {
+                XmlSerializer xmlSerializer;
+                if (!gXmlSerializerCache.TryGetValue(key, out xmlSerializer))
+                {
+                    xmlSerializer = new XmlSerializer(t, attr_over, externTypes, new XmlRootAttribute()
+                    {
+                        ElementName = t.FullName
+                    }, string.Empty);
+                    gXmlSerializerCache.Add(key, xmlSerializer);
+                }
+                return xmlSerializer;
+            }
+        }
+
         private Type[] FilterXmlTypes()
         {
             Dictionary<string, Type> types = new Dictionary<string, Type>();
@@ -44,10 +64,7 @@ namespace Zenteto.CommonModelLibrary.Utils.Serializer
             Type[] externTypes = GetXmlAttributeOverrides(ref attr_over);
             Type xmlType = obj.GetType();
 
-            XmlSerializer xmlSerializer = new XmlSerializer(xmlType, attr_over, externTypes, new XmlRootAttribute()
-              {
-                  ElementName = xmlType.FullName
-              }, string.Empty);
+            XmlSerializer xmlSerializer = GetCachedXmlSerializer(xmlType, attr_over, externTypes);
             #endregion
 
             StreamWriter stream = new StreamWriter(path);
@@ -91,10 +108,7 @@ namespace Zenteto.CommonModelLibrary.Utils.Serializer
             #region Create XmlSerializer Dynamic
             XmlAttributeOverrides attr_over = new XmlAttributeOverrides();
             Type[] externTypes = GetXmlAttributeOverrides(ref attr_over);
-            XmlSerializer xmlSerializer = new XmlSerializer(t, attr_over, externTypes, new XmlRootAttribute()
-            {
-                ElementName = t.FullName,
-            }, string.Empty);
+            XmlSerializer xmlSerializer = GetCachedXmlSerializer(t, attr_over, externTypes);
             #endregion
 
             StreamReader stream = new StreamReader(path);
