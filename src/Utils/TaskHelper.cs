@@ -80,11 +80,13 @@ namespace Zenteto.CommonModelLibrary.Utils
             System.Threading.Tasks.TaskCreationOptions taskOption, System.Action<Exception> exceptionHandler)
         {
             var pTaskAction = System.Threading.Tasks.Task.Factory.StartNew(task, taskOption);
+            if (exceptionHandler == null)
+                return pTaskAction;
             return pTaskAction.ContinueWith((t) =>
             {
-                if (exceptionHandler != null)
+                if (t.IsFaulted)
                     exceptionHandler(t.Exception);
-            }, System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
+            }, System.Threading.Tasks.TaskContinuationOptions.None);
         }
 
         public static System.Threading.Tasks.Task AsyncRun(System.Action<object> task, object state)
@@ -108,11 +110,13 @@ namespace Zenteto.CommonModelLibrary.Utils
             System.Threading.Tasks.TaskCreationOptions taskOption, System.Action<Exception> exceptionHandler)
         {
             var pTaskAction = System.Threading.Tasks.Task.Factory.StartNew(task, state, taskOption);
+            if (exceptionHandler == null)
+                return pTaskAction;
             return pTaskAction.ContinueWith((t) =>
             {
-                if (exceptionHandler != null)
+                if (t.IsFaulted)
                     exceptionHandler(t.Exception);
-            }, System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
+            }, System.Threading.Tasks.TaskContinuationOptions.None);
         }
     }
 }

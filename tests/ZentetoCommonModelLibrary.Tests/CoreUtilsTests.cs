@@ -30,6 +30,7 @@ namespace Zenteto.CommonModelLibrary.Tests
             TaskHelper.AsyncRun(() => { throw new InvalidOperationException("x"); }, ex => { seen = ex; failed.Set(); });
             Assert.True(failed.WaitOne(2000));
             Assert.IsType<InvalidOperationException>(((AggregateException)seen).InnerException);
+            Assert.True(TaskHelper.AsyncRun(() => { }).Wait(2000));
             object state = null;
             var ran = new ManualResetEvent(false);
             TaskHelper.AsyncRun(s => { state = s; ran.Set(); }, "st");
