@@ -43,7 +43,7 @@ namespace Zenteto.CommonModelLibrary.Attr
                     }
                     else if (pi.PropertyType.IsValueType)
                     {
-                        len += Marshal.SizeOf(pi.PropertyType);
+                        len += MeasureLength(pi);
                     }
                     else if (pi.PropertyType.IsClass)
                     {
@@ -66,7 +66,10 @@ namespace Zenteto.CommonModelLibrary.Attr
             }
             else if (pi.PropertyType.IsValueType)
             {
-                return Marshal.SizeOf(pi.PropertyType);
+                Type t = Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType;
+                if (t.IsEnum)
+                    t = Enum.GetUnderlyingType(t);
+                return Marshal.SizeOf(t);
             }
             else
             {
