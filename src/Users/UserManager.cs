@@ -340,28 +340,28 @@ namespace Zenteto.CommonModelLibrary.Users
 
 		public void SetProfileChanged(string property_name, object oldvalue, object newvalue)
 		{
-			string empty = string.Empty;
-			string empty2 = string.Empty;
+			string oldText = string.Empty;
+			string newText = string.Empty;
 			if (oldvalue != null)
 			{
-				empty = oldvalue.ToString();
+				oldText = oldvalue.ToString();
 			}
 			if (newvalue != null)
 			{
-				empty2 = newvalue.ToString();
+				newText = newvalue.ToString();
 			}
 			LoggerFactory.ForContext(base.GetType().Name).Warnf("Profile.Property:'{0}' Had changed by user:{1}, value:'{2}' -> '{3}'", 
                 new object[]
 			    {
 				    property_name, 
 				    this.LoginUser.ToUserName(), 
-				    empty, 
-				    empty2
+				    oldText, 
+				    newText
 			    });
 			Monitor.Enter(this.mChangeLogs);
 			try
 			{
-				this.mChangeLogs.Add(new UserSettingsChangedLogInfo(property_name, empty, empty2, this.LoginUser.ToUserName()));
+				this.mChangeLogs.Add(new UserSettingsChangedLogInfo(property_name, oldText, newText, this.LoginUser.ToUserName()));
 				if (this.mChangeLogs.Count > 300)
 				{
 					this.mChangeLogs.RemoveAt(0);

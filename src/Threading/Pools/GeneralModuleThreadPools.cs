@@ -465,7 +465,7 @@ namespace Zenteto.CommonModelLibrary.Threading.Pools
         /// <param name="stateInfo">线程信息块.</param>
         private void IdleThreadProc(Object stateInfo)
         {
-            int gotMsgCount = 0;
+            int timeoutCount = 0;
             //----------------------------
             //查找线程的信息
             var info = (ThreadInfo)stateInfo;
@@ -510,7 +510,7 @@ namespace Zenteto.CommonModelLibrary.Threading.Pools
                             {
                                 sLog.Warn(string.Format("IdleThreadProc({0:X8}) Do User Proc Exception: {1}", info.GetHashCode(), ex.ToString()));
                             }
-                            gotMsgCount = 0;
+                            timeoutCount = 0;
                             begin = DateTime.UtcNow.Ticks;
                             sw.Stop();
                             #endregion
@@ -521,7 +521,7 @@ namespace Zenteto.CommonModelLibrary.Threading.Pools
                             {
                                 if (timeDelta <= 0)
                                 {
-                                    ++gotMsgCount;
+                                    ++timeoutCount;
                                     info.Wait(2000);
                                 }
                                 else if (timeDelta > 0)

@@ -278,13 +278,13 @@ namespace Zenteto.CommonModelLibrary.Threading.Pools
             Monitor.Enter(this.mThreadList);
             try
             {
-                ThreadInfo notobj = null;
+                ThreadInfo emptyModuleInfo = null;
                 var p = this.mThreadList.First;
                 while (p != null)
                 {
                     if (p.Value.Module == null)
                     {
-                        notobj = p.Value;
+                        emptyModuleInfo = p.Value;
                     }
                     else if (module.Equals(p.Value.Module))
                     {
@@ -297,11 +297,11 @@ namespace Zenteto.CommonModelLibrary.Threading.Pools
                     }
                     p = p.Next;
                 }
-                if (notobj != null)
+                if (emptyModuleInfo != null)
                 {
-                    notobj.Module = module;
-                    notobj.CacheList.Clear();
-                    notobj.CacheList.Push(data, delay);
+                    emptyModuleInfo.Module = module;
+                    emptyModuleInfo.CacheList.Clear();
+                    emptyModuleInfo.CacheList.Push(data, delay);
                     return;
                 }
                 // 上面没检索到，则需要创建

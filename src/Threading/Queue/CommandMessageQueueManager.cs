@@ -345,9 +345,9 @@ namespace Zenteto.CommonModelLibrary.Threading.Queue
                         if (sender == null || sender.Equals(itemRef.Sender))
                         {
                             var tmp = pos.Value;
-                            var next = pos;
+                            var removedNode = pos;
                             pos = pos.Next;
-                            mDelayItemList.Remove(next);
+                            mDelayItemList.Remove(removedNode);
                             ++num;
                             tmp.Dispose();
                             continue;
@@ -428,9 +428,9 @@ namespace Zenteto.CommonModelLibrary.Threading.Queue
                         if (item.Sender == null || item.Sender.Equals(itemRef.Sender))
                         {
                             var tmp = pos.Value;
-                            var next = pos;
+                            var removedNode = pos;
                             pos = pos.Next;
-                            mDelayItemList.Remove(next);
+                            mDelayItemList.Remove(removedNode);
                             tmp.Dispose();
                             continue;
                         }
