@@ -16,7 +16,7 @@ namespace Zenteto.CommonModelLibrary.Utils
         /// <summary>
         /// CRC-16/IBM (ARC, 多项式 0xA001 反射, 初始值 0x0000), ICT测试代理的帧校验
         /// </summary>
-        public static ushort Crc16Lbm(byte[] buffer, int offset, int count)
+        public static ushort Crc16Ibm(byte[] buffer, int offset, int count)
         {
             return compute(buffer, offset, count, 0x0000);
         }

@@ -22,7 +22,7 @@ namespace Zenteto.CommonModelLibrary.Utils
         ///   <para>The following example shows how to use a 5-second delay with
         ///   a continuation:</para>
         ///   <code>
-        ///   RandomGenerator rand = new RandomGenerator();
+        ///   Random rand = new Random();
         ///   int delay = 1000* rand.Next(1, 6);
         ///   Console.WriteLine("Delaying for {0} seconds.", delay);
         ///   var delayTask = TaskHelper.Delay(delay);

@@ -121,7 +121,7 @@ namespace Zenteto.CommonModelLibrary.Tests
             var frame = ProtocolWire.Hex(ProtocolWire.Encode(p, IctRequest()));
             Assert.Equal(15, frame.Length);
             Assert.Equal("7A 65 6E 74 65 74 6F 04 00 07 02 AA BB", ProtocolWire.ToHex(frame.Take(13).ToArray()));
-            ushort crc = Crc16.Crc16Lbm(frame, 7, 6);
+            ushort crc = Crc16.Crc16Ibm(frame, 7, 6);
             Assert.Equal(crc >> 8, frame[13]);
             Assert.Equal(crc & 0xFF, frame[14]);
 

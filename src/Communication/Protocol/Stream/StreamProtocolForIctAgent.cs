@@ -124,7 +124,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Stream
             short curr_crc = 0;
             if (data_len > 0)
             {
-                curr_crc = (short)Crc16.Crc16Lbm(buffer, offset, data_len + 2);
+                curr_crc = (short)Crc16.Crc16Ibm(buffer, offset, data_len + 2);
             }
 
             if (rec_crc != curr_crc)
@@ -177,7 +177,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Stream
                 offset += payload_length;
             }
 
-            curr_crc = (short)Crc16.Crc16Lbm(buffer, payload_length_offset, offset - payload_length_offset);
+            curr_crc = (short)Crc16.Crc16Ibm(buffer, payload_length_offset, offset - payload_length_offset);
 
             AbstractMessageContentBase.WriteShort(buffer, ref offset, curr_crc, EnumCommunicateDataFormat.NetworkOrder);
 
