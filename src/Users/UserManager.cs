@@ -147,7 +147,7 @@ namespace Zenteto.CommonModelLibrary.Users
 
 		public void SaveToStorage()
 		{
-			SerializerHelper.StoreBinaryCacheData(this.mLoginCacheUser, "LOGIN_CACHE_USERS.dat");
+			SerializerHelper.StoreBinaryCacheData(this.mLoginCacheUser, CACHE_FILE_LOGIN_CACHE_USER);
 		}
 
 		public OperateResult<IUserPermission> Login(string userid, string pwd, object tag)
@@ -155,9 +155,9 @@ namespace Zenteto.CommonModelLibrary.Users
 			return OperateResult.CreateSuccessResult<IUserPermission>(this.mCurrentUser);
 		}
 
-		private string CompareVerifyCode(UserInfo uid)
+		private string ComputeVerifyCode(UserInfo user)
 		{
-			if (uid == null)
+			if (user == null)
 			{
 				return string.Empty;
 			}
@@ -165,10 +165,10 @@ namespace Zenteto.CommonModelLibrary.Users
                 string.Format("{0}.{1}.{2}.{3}", 
                 new object[]
 				{
-					uid.ID, 
-					uid.LoginTimeTicks, 
-					uid.Roles, 
-					uid.TargetID
+					user.ID, 
+					user.LoginTimeTicks, 
+					user.Roles, 
+					user.TargetID
 				}));
 		}
 
@@ -178,7 +178,7 @@ namespace Zenteto.CommonModelLibrary.Users
 			{
 				return;
 			}
-			if (!user.IsGuest() && string.Compare(user.VerifyCode, this.CompareVerifyCode(user)) != 0)
+			if (!user.IsGuest() && string.Compare(user.VerifyCode, this.ComputeVerifyCode(user)) != 0)
 			{
 				LoggerFactory.ForContext(base.GetType().Name).Warnf("Invalid user info:'{0}'", 
                     new object[]
@@ -224,21 +224,18 @@ namespace Zenteto.CommonModelLibrary.Users
 		{
 			List<string> list;
 			Monitor.Enter(list = this.mLoginCacheUser);
-			string[] result;
 			try
 			{
 				if (this.mLoginCacheUser.Count > 0)
 				{
-					result = this.mLoginCacheUser.ToArray();
-					return result;
+					return this.mLoginCacheUser.ToArray();
 				}
 			}
 			finally
 			{
 				Monitor.Exit(list);
 			}
-			result = null;
-			return result;
+			return null;
 		}
 
 		public OperateResult<IUserPermission> Logout()
@@ -386,7 +383,6 @@ namespace Zenteto.CommonModelLibrary.Users
 		public bool PopLogs(out UserManager.UserSettingsChangedLogInfo info)
 		{
 			info = null;
-			bool result;
 			Monitor.Enter(this.mChangeLogs);
 			try
 			{
@@ -394,16 +390,14 @@ namespace Zenteto.CommonModelLibrary.Users
 				{
 					info = this.mChangeLogs.ElementAt(0);
 					this.mChangeLogs.RemoveAt(0);
-					result = true;
-					return result;
+					return true;
 				}
 			}
 			finally
 			{
 				Monitor.Exit(this.mChangeLogs);
 			}
-			result = false;
-			return result;
+			return false;
 		}
 
 		public void RemoveLogs(Predicate<UserManager.UserSettingsChangedLogInfo> match)

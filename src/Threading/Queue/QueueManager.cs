@@ -406,9 +406,9 @@ namespace Zenteto.CommonModelLibrary.Threading.Queue
                     mDelayItemList.RemoveLast();
                 }
 
-                if (remove_item != null && remove_item is IDisposable)
+                if (remove_item != null)
                 {
-                    try { (remove_item as IDisposable).Dispose(); }
+                    try { remove_item.Dispose(); }
                     catch (Exception) { }
                 }
             }

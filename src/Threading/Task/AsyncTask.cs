@@ -13,7 +13,7 @@ namespace Zenteto.CommonModelLibrary.Threading.Task
         public AbstractAsyncTask(ISynchronizeInvoke control, string name, TParam param)
             : base(name, param)
         {
-            mFormControl = control as ISynchronizeInvoke;
+            mFormControl = control;
         }
 
         public ISynchronizeInvoke GetMainThreadHandler()

@@ -17,7 +17,6 @@ namespace Zenteto.CommonModelLibrary.Utils.Serializer
             MemoryStream ms = new MemoryStream();
             formatter.Serialize(ms, obj);
             ms.Flush();
-            byte[] by = ms.ToArray();
 
         }
 
