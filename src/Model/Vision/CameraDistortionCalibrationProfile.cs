@@ -22,7 +22,7 @@ namespace Zenteto.CommonModelLibrary.Model.Vision
     public class CameraDistortionCalibrationProfile : AbstractCustomSerialize
     {
         /// <summary>
-        /// 棋盘格畸变校准流程文件，例如：myCalCheckerboardResult.pipeline
+        /// 棋盘格畸变校准流程文件，例如：myCalCheckerboardResult.vpp
         /// 
         /// 该文件的输出结果为：CogCalibCheckerboardTool
         /// </summary>

@@ -23,7 +23,7 @@ namespace Zenteto.CommonModelLibrary.Model.Vision
     public class CameraNPointCalibrationProfile : AbstractCustomSerialize
     {
         /// <summary>
-        /// 多点标定结果流程文件，例如：myCalibNPointToPointProcess.pipeline
+        /// 多点标定结果流程文件，例如：myCalibNPointToPointProcess.vpp
         /// 
         /// 输出结果为：CogCalibNPointToNPointTool
         /// </summary>
