@@ -265,7 +265,7 @@ namespace Zenteto.CommonModelLibrary.Communication
         /// <returns></returns>
         public virtual long ProcessTimeDuration()
         {
-            long duration = (CheckOutTimeTicks - mCheckInTimeTicks) / 10000;
+            long duration = (CheckOutTimeTicks - mCheckInTimeTicks) / TimeSpan.TicksPerMillisecond;
 
             return Math.Max(0, duration);
         }

@@ -29,7 +29,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Profile
             if (obj == null)
                 return;
             {
-                RouteProfile srcobj = (RouteProfile)obj;
+                RouteProfile srcobj = obj;
                 mStyle = srcobj.Style;
                 mIpAddress = srcobj.IpAddress;
                 mRoutePort = srcobj.RoutePort;

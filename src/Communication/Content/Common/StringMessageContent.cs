@@ -93,8 +93,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Content.Common
             {
                 if (this.ContentByteCount > 0 && this.Value != null && this.Value.Length > this.ContentByteCount)
                 {
-                    string strtemp = this.Value.Substring(0, this.ContentByteCount);
-                    this.Value = strtemp;
+                    this.Value = this.Value.Substring(0, this.ContentByteCount);
                 }
             }
         }

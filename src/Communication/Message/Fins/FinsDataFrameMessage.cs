@@ -478,7 +478,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Message.Fins
 
                 this.RegisterAddress = (UInt16)NetworkBitConverter.ToInt16(buffer, offset);
                 offset += 2;
-                this.RegisterOffset = (byte)buffer[offset++];
+                this.RegisterOffset = buffer[offset++];
 
                 this.PayloadLength = (UInt16)NetworkBitConverter.ToInt16(buffer, offset);
                 offset += 2;

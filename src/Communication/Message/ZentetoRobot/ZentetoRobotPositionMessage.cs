@@ -91,62 +91,62 @@ namespace Zenteto.CommonModelLibrary.Communication.Message.ZentetoRobot
                     return new OperateResult(ProcessResultCode.MSG_INVALID_AXIS_COUNT, "Not support axis count:" + axis_count);
             }
 
-            double xxData = 0;
-            if (!Double.TryParse(data_array[offset++], out xxData))
+            double axisValue = 0;
+            if (!Double.TryParse(data_array[offset++], out axisValue))
             {
                 return new OperateResult(ProcessResultCode.MSG_PARSE_DATA_INVALID, $"invalid Axis X value:'{data_array[offset - 1]}'");
             }
-            (this.Coordinate as PointXY).X = xxData;
+            (this.Coordinate as PointXY).X = axisValue;
 
-            xxData = 0;
-            if (!Double.TryParse(data_array[offset++], out xxData))
+            axisValue = 0;
+            if (!Double.TryParse(data_array[offset++], out axisValue))
             {
                 return new OperateResult(ProcessResultCode.MSG_PARSE_DATA_INVALID, $"invalid Axis Y value:'{data_array[offset - 1]}'");
             }
-            (this.Coordinate as PointXY).Y = xxData;
+            (this.Coordinate as PointXY).Y = axisValue;
 
             if (data_array.Length > offset && axis_count >= 3)
             {
-                xxData = 0;
-                if (!Double.TryParse(data_array[offset++], out xxData))
+                axisValue = 0;
+                if (!Double.TryParse(data_array[offset++], out axisValue))
                 {
                     return new OperateResult(ProcessResultCode.MSG_PARSE_DATA_INVALID, $"invalid Axis Z value:'{data_array[offset - 1]}'");
                 }
-                (this.Coordinate as PointXYZ).Z = xxData;
+                (this.Coordinate as PointXYZ).Z = axisValue;
             }
 
             if (data_array.Length > offset && axis_count == 4)
             {
-                xxData = 0;
-                if (!Double.TryParse(data_array[offset++], out xxData))
+                axisValue = 0;
+                if (!Double.TryParse(data_array[offset++], out axisValue))
                 {
                     return new OperateResult(ProcessResultCode.MSG_PARSE_DATA_INVALID, $"invalid Axis R value:'{data_array[offset - 1]}'");
                 }
-                (this.Coordinate as PointXYZR).R = xxData;
+                (this.Coordinate as PointXYZR).R = axisValue;
             }
 
             if (data_array.Length > offset && axis_count == 6)
             {
-                xxData = 0;
-                if (!Double.TryParse(data_array[offset++], out xxData))
+                axisValue = 0;
+                if (!Double.TryParse(data_array[offset++], out axisValue))
                 {
                     return new OperateResult(ProcessResultCode.MSG_PARSE_DATA_INVALID, $"invalid Axis RX value:'{data_array[offset - 1]}'");
                 }
-                (this.Coordinate as PointXYZABC).RX = xxData;
+                (this.Coordinate as PointXYZABC).RX = axisValue;
 
-                xxData = 0;
-                if (!Double.TryParse(data_array[offset++], out xxData))
+                axisValue = 0;
+                if (!Double.TryParse(data_array[offset++], out axisValue))
                 {
                     return new OperateResult(ProcessResultCode.MSG_PARSE_DATA_INVALID, $"invalid Axis RY value:'{data_array[offset - 1]}'");
                 }
-                (this.Coordinate as PointXYZABC).RY = xxData;
+                (this.Coordinate as PointXYZABC).RY = axisValue;
 
-                xxData = 0;
-                if (!Double.TryParse(data_array[offset++], out xxData))
+                axisValue = 0;
+                if (!Double.TryParse(data_array[offset++], out axisValue))
                 {
                     return new OperateResult(ProcessResultCode.MSG_PARSE_DATA_INVALID, $"invalid Axis RZ value:'{data_array[offset - 1]}'");
                 }
-                (this.Coordinate as PointXYZABC).RZ = xxData;
+                (this.Coordinate as PointXYZABC).RZ = axisValue;
             }
             return OperateResult.CreateSuccessResult();
         }

@@ -40,7 +40,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Profile.Ipc
         /// <summary>
         /// 端口
         /// </summary>
-        private int mPort = 9865;
+        private int mPort = DEFAULT_LISTEN_PORT;
         [DataMember()]
         [XmlAttribute()]
         [Category("Data")]

@@ -79,12 +79,12 @@ namespace Zenteto.CommonModelLibrary.Communication.Profile.Ipc
 
         #region 构造函数
         public IpcServerCommunicateProfile()
-            : this(string.Empty, 9865)
+            : this(string.Empty, DEFAULT_LISTEN_PORT)
         {
 
         }
 
-        public IpcServerCommunicateProfile(string name, int port = 9865)
+        public IpcServerCommunicateProfile(string name, int port = DEFAULT_LISTEN_PORT)
             : base(name, port)
         {
 

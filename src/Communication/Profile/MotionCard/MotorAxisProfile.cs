@@ -253,7 +253,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Profile.MotionCard
         public MotorAxisProfile()
         {
             mProperties = EnumMotorProperty.None;
-            mBackHomeMode = (int)0;
+            mBackHomeMode = 0;
             mAxis = -1;
             mPulseEquiv = 1000;
             mNeLimitDistance = 0;

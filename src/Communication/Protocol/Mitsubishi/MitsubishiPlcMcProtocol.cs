@@ -47,9 +47,9 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Mitsubishi
             {
                 if (this.mIsFifoMode != value)
                 {
-                    var new_v = this.mIsFifoMode;
+                    var oldvalue = this.mIsFifoMode;
                     this.mIsFifoMode = value;
-                    this.NotifyPropertyChanged(new_v, value, nameof(IsFifoMode));
+                    this.NotifyPropertyChanged(oldvalue, value, nameof(IsFifoMode));
 
                     this.Reset();
                 }
@@ -79,9 +79,9 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Mitsubishi
             {
                 if (mPlcModel != value)
                 {
-                    var new_v = this.mPlcModel;
+                    var oldvalue = this.mPlcModel;
                     mPlcModel = value;
-                    this.NotifyPropertyChanged(new_v, value, nameof(PlcModel));
+                    this.NotifyPropertyChanged(oldvalue, value, nameof(PlcModel));
                 }
             }
         }
@@ -99,9 +99,9 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Mitsubishi
             {
                 if (mPlcStationID != value)
                 {
-                    var new_v = this.mPlcStationID;
+                    var oldvalue = this.mPlcStationID;
                     mPlcStationID = value;
-                    this.NotifyPropertyChanged(new_v, value, "PlcStationID");
+                    this.NotifyPropertyChanged(oldvalue, value, "PlcStationID");
                 }
             }
         }
@@ -232,8 +232,8 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Mitsubishi
 
             ushort endInfoCode = AbstractMessageContentBase.ReadWord(buffer, ref offset, 2, this.DataFmt);
 
-            ResponseMitsubishiMcMessage reqmsg = new ResponseMitsubishiMcMessage((ushort)0);
-            reqmsg.EndCode = endInfoCode;
+            ResponseMitsubishiMcMessage response = new ResponseMitsubishiMcMessage((ushort)0);
+            response.EndCode = endInfoCode;
 
             int iVal = datalength - 2;
             if (iVal > startoffset + length - offset)
@@ -243,11 +243,11 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Mitsubishi
 
             if (iVal > 0)
             {
-                reqmsg.SetPayload(buffer, offset, iVal);
+                response.SetPayload(buffer, offset, iVal);
                 offset += iVal;
             }
 
-            return reqmsg;
+            return response;
         }
 
         public override int Encode(AbstractTransferMessageBase msg, byte[] buffer, ref int offset, int length)

@@ -60,9 +60,9 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Modbus
             {
                 if (this.mSlaveAddress != value)
                 {
-                    var new_v = this.mSlaveAddress;
+                    var oldvalue = this.mSlaveAddress;
                     this.mSlaveAddress = value;
-                    this.NotifyPropertyChanged(new_v, value, "SlaveAddress");
+                    this.NotifyPropertyChanged(oldvalue, value, "SlaveAddress");
                 }
             }
         }

@@ -67,9 +67,9 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.Stream
             {
                 if (string.Compare(this.mHead, value, true) != 0)
                 {
-                    string new_v = this.mHead;
+                    string oldvalue = this.mHead;
                     this.mHead = value;
-                    this.NotifyPropertyChanged(new_v, value, "Head");
+                    this.NotifyPropertyChanged(oldvalue, value, "Head");
                 }
             }
         }

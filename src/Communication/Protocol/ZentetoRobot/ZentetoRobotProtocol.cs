@@ -70,19 +70,19 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.ZentetoRobot
 
         protected override AbstractTransferMessageBase doParse(byte[] buffer, int offset, int length, ref int readlength)
 		{
-			string json = Encoding.ASCII.GetString(buffer, offset, length);
-			if (string.IsNullOrEmpty(json))
+			string text = Encoding.ASCII.GetString(buffer, offset, length);
+			if (string.IsNullOrEmpty(text))
 			{
 				return null;
 			}
-			string[] ary = json.Split(',');
+			string[] ary = text.Split(',');
 			ZentetoRobotMessage msg = null;
 			//数据的有效性检查
 			if (ary == null || ary.Length < 3)
 			{
 				Zenteto.Logging.LoggerFactory.GetLogger(this.GetType().Name)
 					.FormWarnf("接收到的数据格式错误:'{0}', offset:{1}, length:{2}, buffer:'{3}'",
-					json, offset, length, Encoding.ASCII.GetString(buffer));
+					text, offset, length, Encoding.ASCII.GetString(buffer));
 				return null;
 			}
 			int k = 0;
@@ -90,7 +90,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.ZentetoRobot
 			{
 				Zenteto.Logging.LoggerFactory.GetLogger(this.GetType().Name)
 					.FormWarnf("接收到的数据格式错误:'{0}', offset:{1}, length:{2}, buffer:'{3}'",
-					json, offset, length, Encoding.ASCII.GetString(buffer));
+					text, offset, length, Encoding.ASCII.GetString(buffer));
 				return null;
 			}
 			else if(k < 10 || k > 19)
@@ -174,8 +174,8 @@ namespace Zenteto.CommonModelLibrary.Communication.Protocol.ZentetoRobot
 				throw new InvalidCastException("invalid class:" + msg.GetType().FullName);
 			}
 			int os = offset;
-			string json = msg.ToString();
-			byte[] tmp = Encoding.ASCII.GetBytes(json);
+			string text = msg.ToString();
+			byte[] tmp = Encoding.ASCII.GetBytes(text);
 			Array.Copy(tmp, 0, buffer, offset, tmp.Length);
 			offset += tmp.Length;
 

@@ -139,7 +139,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Transfer.Stream
 
         public TransferStreamPacketInfo(int seqID = 0)
         {
-            this.SequenceID = (ushort)(seqID%0xffff);
+            this.SequenceID = (ushort)(seqID % UInt16.MaxValue);
             this.mSentStatus = EnumPacketStatus.PendingSend;
             this.Value = null;
             this.CreateTimeTicks = DateHelper.UtcNow.Ticks;
@@ -206,8 +206,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Transfer.Stream
 
         public virtual TransferStreamPacketInfo Clone()
         {
-            TransferStreamPacketInfo item = new TransferStreamPacketInfo(this);
-            return item;
+            return new TransferStreamPacketInfo(this);
         }
 
         /// <summary>
@@ -291,7 +290,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Transfer.Stream
         {
             if (this.WaitResponseTimeout > 0)
             {
-                if ((DateHelper.UtcNow.Ticks - this.CreateTimeTicks) >= (this.WaitResponseTimeout*10000))
+                if ((DateHelper.UtcNow.Ticks - this.CreateTimeTicks) >= (this.WaitResponseTimeout*TimeSpan.TicksPerMillisecond))
                 {
                     return true;
                 }
@@ -412,8 +411,7 @@ namespace Zenteto.CommonModelLibrary.Communication.Transfer.Stream
 
         public override TransferStreamPacketInfo Clone()
         {
-            TransferStreamPacketInfoWithResultCallback item = new TransferStreamPacketInfoWithResultCallback(this);
-            return item;
+            return new TransferStreamPacketInfoWithResultCallback(this);
         }
 
         /// <summary>
