@@ -51,7 +51,7 @@ namespace Zenteto.CommonModelLibrary.Machine.Data
                 {
                     foreach (PluginRunStatusInfo info in rhs.PluginsInfo)
                     {
-                        PluginsInfo.Add(info.Clone() as PluginRunStatusInfo);
+                        PluginsInfo.Add(info.Clone());
                     }
                 }
             }

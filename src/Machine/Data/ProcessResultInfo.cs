@@ -95,7 +95,7 @@ namespace Zenteto.CommonModelLibrary.Machine.Data
             sbfield.Append(this.ResultCode).Append(",").Append(this.NgMark).Append(",");
             if (this.Content != null)
             {
-                sbfield.Append(this.Content.ToString());
+                sbfield.Append(this.Content);
             }
             return sbfield.ToString();
         }

@@ -455,8 +455,8 @@ namespace Zenteto.CommonModelLibrary.Machine.Profile
             for (var index = AttachDevices.Count - 1; index >= 0; index--)
             {
                 var _profile = AttachDevices[index];
-                var _tmp = _profile.ChangeCopyObjectName();
-                CheckAndChangeDeviceName(_tmp, _profile.Name);
+                var oldName = _profile.ChangeCopyObjectName();
+                CheckAndChangeDeviceName(oldName, _profile.Name);
             }
 
             return _name;
@@ -598,7 +598,7 @@ namespace Zenteto.CommonModelLibrary.Machine.Profile
 
             foreach (AbstractCommunicationProfile profile in AttachDevices)
             {
-                if ((ushort)(filterdevice) == 0 || filterdevice == profile.DeviceType)
+                if (filterdevice == EnumCommunicationDevice.Unkown || filterdevice == profile.DeviceType)
                 {
                     var _temp = profile.Clone() as AbstractCommunicationProfile;
 

@@ -245,8 +245,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow
         {
             get
             {
-                var res = mChildNodes.ToArray();
-                return res;
+                return mChildNodes.ToArray();
             }
             set
             {

@@ -190,8 +190,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow
         {
             get 
             {
-                ITaskFlowModule tht_task = GetParentPropertyTypeDescriptor() as AbstractTaskFlowModuleBase;
-                return tht_task;
+                return GetParentPropertyTypeDescriptor() as AbstractTaskFlowModuleBase;
             }
         }
 
@@ -354,15 +353,15 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow
                 throw new ArgumentNullException("task object can't be null...");
             if (!(value is AbstractTaskFlowModuleBase))
                 throw new InvalidCastException("task object:" + value.GetType().FullName + " can't Assignable From  AbstractTaskFlowModuleBase");
-            ZentetoFieldToPropertyTypeDescriptor tht_parent = GetParentPropertyTypeDescriptor();
-            if (tht_parent == null)
+            ZentetoFieldToPropertyTypeDescriptor parent = GetParentPropertyTypeDescriptor();
+            if (parent == null)
                 throw new ArgumentNullException("Parent node is null...");
-            if (tht_parent is AbstractTaskFlowModuleBase)
-                (tht_parent as AbstractTaskFlowModuleBase).AppendBeforeModule(this, value);
-            else if (tht_parent is AbstractTaskFlowControllerBase)
-                (tht_parent as AbstractTaskFlowControllerBase).AppendBeforeModule(this, value);
+            if (parent is AbstractTaskFlowModuleBase)
+                (parent as AbstractTaskFlowModuleBase).AppendBeforeModule(this, value);
+            else if (parent is AbstractTaskFlowControllerBase)
+                (parent as AbstractTaskFlowControllerBase).AppendBeforeModule(this, value);
             else
-                throw new InvalidCastException("Parent node is invalid clazz:" + tht_parent.GetType().FullName);
+                throw new InvalidCastException("Parent node is invalid clazz:" + parent.GetType().FullName);
             return this;
         }
 
@@ -377,15 +376,15 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow
                 throw new ArgumentNullException("task object can't be null...");
             if (!(value is AbstractTaskFlowModuleBase))
                 throw new InvalidCastException("task object:" + value.GetType().FullName + " can't Assignable From  AbstractTaskFlowModuleBase");
-            ZentetoFieldToPropertyTypeDescriptor tht_parent = GetParentPropertyTypeDescriptor();
-            if (tht_parent == null)
+            ZentetoFieldToPropertyTypeDescriptor parent = GetParentPropertyTypeDescriptor();
+            if (parent == null)
                 throw new ArgumentNullException("Parent node is null...");
-            if (tht_parent is AbstractTaskFlowModuleBase)
-                (tht_parent as AbstractTaskFlowModuleBase).AppendAfterModule(this, value);
-            else if (tht_parent is AbstractTaskFlowControllerBase)
-                (tht_parent as AbstractTaskFlowControllerBase).AppendAfterModule(this, value);
+            if (parent is AbstractTaskFlowModuleBase)
+                (parent as AbstractTaskFlowModuleBase).AppendAfterModule(this, value);
+            else if (parent is AbstractTaskFlowControllerBase)
+                (parent as AbstractTaskFlowControllerBase).AppendAfterModule(this, value);
             else
-                throw new InvalidCastException("Parent node is invalid clazz:" + tht_parent.GetType().FullName);
+                throw new InvalidCastException("Parent node is invalid clazz:" + parent.GetType().FullName);
             return this;
         }
 

@@ -60,18 +60,18 @@ namespace Zenteto.CommonModelLibrary.Machine.Data.Sync
 
             mCachedClientList.ForEach(m =>
             {
-                Tuple<IShareMachineCustomDataClientCallbackApi, string, List<ProductCameraProcessTraceInfo>> v1 = new Tuple<IShareMachineCustomDataClientCallbackApi, string, List<ProductCameraProcessTraceInfo>>(m.CallbackApi, m.Name, value);
+                Tuple<IShareMachineCustomDataClientCallbackApi, string, List<ProductCameraProcessTraceInfo>> state = new Tuple<IShareMachineCustomDataClientCallbackApi, string, List<ProductCameraProcessTraceInfo>>(m.CallbackApi, m.Name, value);
                 ThreadPool.QueueUserWorkItem(item =>
                 {
-                    Tuple<IShareMachineCustomDataClientCallbackApi, string, List<ProductCameraProcessTraceInfo>> v1_2 = item as Tuple<IShareMachineCustomDataClientCallbackApi, string, List<ProductCameraProcessTraceInfo>>;
+                    Tuple<IShareMachineCustomDataClientCallbackApi, string, List<ProductCameraProcessTraceInfo>> callbackState = item as Tuple<IShareMachineCustomDataClientCallbackApi, string, List<ProductCameraProcessTraceInfo>>;
 
                     try
                     {
-                        v1_2.Item1.OnCameraProductResultChanged(v1_2.Item2, v1_2.Item3);
+                        callbackState.Item1.OnCameraProductResultChanged(callbackState.Item2, callbackState.Item3);
                     }
                     catch (Exception ex)
                     {
-                        LoggerFactory.ForContext("AbstractShareMachineCustomDataRemoteApi").Warnf("NotifyCameraProductResult(2),{0}, exception:{1}", v1_2.Item2, ex.ToString());
+                        LoggerFactory.ForContext("AbstractShareMachineCustomDataRemoteApi").Warnf("NotifyCameraProductResult(2),{0}, exception:{1}", callbackState.Item2, ex.ToString());
                         bool removeClient = false;
                         if (ex is ObjectDisposedException)
                         {
@@ -92,11 +92,11 @@ namespace Zenteto.CommonModelLibrary.Machine.Data.Sync
                             {
                                 foreach (var n in mRemoteClientList)
                                 {
-                                    if (v1_2.Item1.Equals(n.CallbackApi))
+                                    if (callbackState.Item1.Equals(n.CallbackApi))
                                     {
                                         mRemoteClientList.Remove(n);
 
-                                        LoggerFactory.ForContext("AbstractShareMachineCustomDataRemoteApi").Warnf("NotifyCameraProductResult(3),{0}, remove client:{1}", v1_2.Item2, n.Name);
+                                        LoggerFactory.ForContext("AbstractShareMachineCustomDataRemoteApi").Warnf("NotifyCameraProductResult(3),{0}, remove client:{1}", callbackState.Item2, n.Name);
                                         break;
                                     }
                                 }
@@ -105,7 +105,7 @@ namespace Zenteto.CommonModelLibrary.Machine.Data.Sync
                     }
 
 
-                }, v1);
+                }, state);
             });
         }
 

@@ -310,8 +310,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module
                     {
                         foreach (var item in _newobj.Childs)
                         {
-                            Model.INodeCloneAble _clone_items = item.Clone();
-                            var _nitem = _clone_items as TaskFlowModuleProfile;
+                            var _nitem = item.Clone() as TaskFlowModuleProfile;
                             this.Childs.Add(_nitem);
                             _nitem.CheckAndInitialize(this);
                         }

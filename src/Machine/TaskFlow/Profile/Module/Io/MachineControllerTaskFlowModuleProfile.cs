@@ -32,7 +32,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         [Description("任务流程类型")]
         [XmlIgnore]
         [Category("Design"), Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        [OrderIndex((int)1 * 100 + 1)]
+        [OrderIndex(1 * 100 + 1)]
         public override EnumTaskFlowType TaskFlowType { get { return EnumTaskFlowType.IO; } }
 
         private string mCustomModuleTypeName = string.Empty;
@@ -45,7 +45,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         [DisplayName("自定义任务流程")]
         [Editor("Zenteto.CommonControlLibrary.PropertyEditor.ListIoInputTaskFlowModuleUITypeEditor,ZentetoCommonControlLibrary", typeof(UITypeEditor))]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        [OrderIndex((int)4 * 100 + 0)]
+        [OrderIndex(4 * 100 + 0)]
         public virtual string CustomModuleTypeName
         {
             get { return mCustomModuleTypeName; }
@@ -67,7 +67,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         [DisplayName("电源按钮的io索引")]
         [TypeConverter(typeof(Int32Converter))]
         [Category("Design")]
-        [OrderIndex((int)1 * 100 + 20)]
+        [OrderIndex(1 * 100 + 20)]
         [XmlAttribute]
         public virtual int BtnPowerIndex
         {
@@ -90,7 +90,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         [DisplayName("开始按钮的io索引")]
         [TypeConverter(typeof(Int32Converter))]
         [Category("Design")]
-        [OrderIndex((int)1 * 100 + 21)]
+        [OrderIndex(1 * 100 + 21)]
         [XmlAttribute]
         public virtual int BtnStartIndex
         {
@@ -113,7 +113,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         [DisplayName("停止按钮的io索引")]
         [TypeConverter(typeof(Int32Converter))]
         [Category("Design")]
-        [OrderIndex((int)1 * 100 + 22)]
+        [OrderIndex(1 * 100 + 22)]
         [XmlAttribute]
         public virtual int BtnStopIndex
         {
@@ -137,7 +137,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         [DisplayName("急停按钮的io索引")]
         [TypeConverter(typeof(Int32Converter))]
         [Category("Design")]
-        [OrderIndex((int)1 * 100 + 23)]
+        [OrderIndex(1 * 100 + 23)]
         [XmlAttribute]
         public virtual int BtnEmgIndex
         {
@@ -160,7 +160,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         [DisplayName("复位按钮的io索引")]
         [TypeConverter(typeof(Int32Converter))]
         [Category("Design")]
-        [OrderIndex((int)1 * 100 + 24)]
+        [OrderIndex(1 * 100 + 24)]
         [XmlAttribute]
         public virtual int BtnResetIndex
         {
@@ -431,11 +431,11 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         {
             if (!string.IsNullOrEmpty(CustomModuleTypeName))
             {
-                var tt = Type.GetType(this.CustomModuleTypeName, false, true);
-                if (tt != null)
+                var type = Type.GetType(this.CustomModuleTypeName, false, true);
+                if (type != null)
                 {
                     try
-                    {                                            return Activator.CreateInstance(tt, this) as AbstractTaskFlowModuleBase;
+                    {                                            return Activator.CreateInstance(type, this) as AbstractTaskFlowModuleBase;
                     }
                     catch (Exception ex)
                     {

@@ -29,7 +29,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         [Description("任务流程类型")]
         [XmlIgnore]
         [Category("Design"), Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        [OrderIndex((int)1 * 100 + 1)]
+        [OrderIndex(1 * 100 + 1)]
         public override EnumTaskFlowType TaskFlowType { get { return EnumTaskFlowType.IO; } }
 
         int mRepeatSleepMillisecond;
@@ -40,7 +40,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         [Description("重复读取间隔时间，毫秒")]
         [DisplayName("重复间隔时间")]
         [Category("Data")]
-        [OrderIndex((int)4 * 100 + 30)]
+        [OrderIndex(4 * 100 + 30)]
         public virtual int RepeatSleepMillisecond
         {
             get

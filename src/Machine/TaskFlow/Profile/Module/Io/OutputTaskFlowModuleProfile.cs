@@ -31,7 +31,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         [Description("任务流程类型")]
         [XmlIgnore]
         [Category("Design"), Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        [OrderIndex((int)1 * 100 + 1)]
+        [OrderIndex(1 * 100 + 1)]
         public override EnumTaskFlowType TaskFlowType { get { return EnumTaskFlowType.IO; } }
 
         private string mCustomModuleTypeName = string.Empty;
@@ -44,7 +44,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         [DisplayName("自定义任务流程")]
         [Editor("Zenteto.CommonControlLibrary.PropertyEditor.ListIoOutputTaskFlowModuleUITypeEditor,ZentetoCommonControlLibrary", typeof(UITypeEditor))]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-        [OrderIndex((int)4 * 100 + 0)]
+        [OrderIndex(4 * 100 + 0)]
         public virtual string CustomModuleTypeName
         {
             get { return mCustomModuleTypeName; }
@@ -69,7 +69,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         [DataMember]
         [Category("Data")]
         [DisplayName("IO点位序号")]
-        [OrderIndex((int)4 * 100 + 10)]
+        [OrderIndex(4 * 100 + 10)]
         public virtual int IoIndex
         {
             get { return mIoIndex; }
@@ -92,7 +92,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         [Description("动作事件")]
         [DisplayName("动作事件")]
         [DataMember]
-        [OrderIndex((int)4 * 100 + 20)]
+        [OrderIndex(4 * 100 + 20)]
         public virtual EnumOutputIoAction Action
         {
             get { return mAction; }
@@ -115,7 +115,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         [Description("切换间隔时间")]
         [DisplayName("切换间隔")]
         [DataMember]
-        [OrderIndex((int)4 * 100 + 30)]
+        [OrderIndex(4 * 100 + 30)]
         public virtual int SwitchIntervalMillisecond
         {
             get { return mSwitchIntervalMillisecond; }
@@ -177,12 +177,12 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Io
         {
             if (!string.IsNullOrEmpty(CustomModuleTypeName))
             {
-                var tt = Type.GetType(this.CustomModuleTypeName, false, true);
-                if (tt != null)
+                var type = Type.GetType(this.CustomModuleTypeName, false, true);
+                if (type != null)
                 {
                     try
                     {
-                        return Activator.CreateInstance(tt, this) as AbstractTaskFlowModuleBase;
+                        return Activator.CreateInstance(type, this) as AbstractTaskFlowModuleBase;
                     }
                     catch (Exception ex)
                     {

@@ -274,8 +274,7 @@ namespace Zenteto.CommonModelLibrary.Machine.TaskFlow.Profile.Module.Vision
                 {
                     try
                     {
-                        var module = Activator.CreateInstance(type, this) as AbstractTaskFlowModuleBase;
-                        return module;
+                        return Activator.CreateInstance(type, this) as AbstractTaskFlowModuleBase;
                     }
                     catch (Exception ex)
                     {
