@@ -24,17 +24,17 @@ namespace Zenteto.CommonModelLibrary.Attr
 
         public static int MeasureClazzDefaultSize(Type t)
         {
-            int ida = GetValue(t);
-            if (ida > 0)
+            int declaredSize = GetValue(t);
+            if (declaredSize > 0)
             {
-                return ida;
+                return declaredSize;
             }
 
-            PropertyInfo[] ia = t.GetProperties(BindingFlags.Instance | BindingFlags.Public);
+            PropertyInfo[] properties = t.GetProperties(BindingFlags.Instance | BindingFlags.Public);
             int len = 0;
-            if (ia != null && ia.Length > 0)
+            if (properties != null && properties.Length > 0)
             {
-                foreach (PropertyInfo pi in ia)
+                foreach (PropertyInfo pi in properties)
                 {
                     object[] pattrobjs = pi.GetCustomAttributes(typeof(DefaultSizeAttribute), true);
                     if (pattrobjs != null && pattrobjs.Length > 0)

@@ -625,8 +625,8 @@ namespace Zenteto.CommonModelLibrary.Components
                 {
                     try
                     {
-                        var parent_clz = value.Contains(".Properties.Resources.");
-                        if (parent_clz)
+                        var isResourceKey = value.Contains(".Properties.Resources.");
+                        if (isResourceKey)
                         {
                             var id = strret.Substring(_dotIndex + 1);
                             var classname = strret.Substring(0, _dotIndex);

@@ -281,8 +281,7 @@ namespace Zenteto.CommonModelLibrary.Components
                         && string.Compare(this.mCacheCollection[0].LoginUserID, login_user.ID, true) == 0
                         )
                     {
-                        var propers_cache = this.mCacheCollection.ToArray();
-                        return new PropertyDescriptorCollection(propers_cache);
+                        return new PropertyDescriptorCollection(this.mCacheCollection.ToArray());
                     }
                     mCacheCollection.Clear();
                 }
@@ -291,30 +290,29 @@ namespace Zenteto.CommonModelLibrary.Components
             {
                 Monitor.Exit(this);
             }
-            var cache_cacheCollection = new List<ZentetoPropertyDescriptor>();
+            var descriptors = new List<ZentetoPropertyDescriptor>();
 
             foreach (PropertyInfo pi in GetComponentObject().GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
             {
                 ZentetoPropertyDescriptor propd = GeneratePropertyDescriptor(pi, attributes, login_user);
                 if (propd != null)
                 {
-                    cache_cacheCollection.Add(propd);
+                    descriptors.Add(propd);
                 }
             }
 
-            cache_cacheCollection.Sort();
+            descriptors.Sort();
             Monitor.Enter(this);
             try
             {
                 mCacheCollection.Clear();
-                mCacheCollection.AddRange(cache_cacheCollection);
+                mCacheCollection.AddRange(descriptors);
             }
             finally
             {
                 Monitor.Exit(this);
             }
-            var propers = cache_cacheCollection.ToArray();
-            return new PropertyDescriptorCollection(propers);          
+            return new PropertyDescriptorCollection(descriptors.ToArray());          
         }
 
         public virtual PropertyDescriptorCollection GetProperties()

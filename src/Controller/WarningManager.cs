@@ -416,7 +416,7 @@ namespace Zenteto.CommonModelLibrary.Controller
             }
 
             //不将null，而是用空字符串，因为空字符串属作为实例，可以跟踪到真实的发送经过。
-            StartWarning(sender, warning_style, (object)string.Empty);
+            StartWarning(sender, warning_style, string.Empty);
         }
 
         public void StartWarning(object sender, EnumWarningStyle warning_style, object value)
@@ -637,22 +637,22 @@ namespace Zenteto.CommonModelLibrary.Controller
                 bool isSucceed = false;
                 if (typeof(ISynchronizeInvoke).IsAssignableFrom(consumer.GetType()))
                 {
-                    (consumer as ISynchronizeInvoke).Invoke(new Action<IWarningConsumer, WarningItemInfo>((comer, m) =>
+                    (consumer as ISynchronizeInvoke).Invoke(new Action<IWarningConsumer, WarningItemInfo>((warningConsumer, m) =>
                     {
                         try
                         {
                             if (m.IsCanceledByUser)
                             {
-                                isSucceed = comer.OnWarningStarted(m.Sender, m.WarningStyle, m.Value, m.CreateTimeTicks, new Action<IWarningConsumer>(m.PerformStopped));
+                                isSucceed = warningConsumer.OnWarningStarted(m.Sender, m.WarningStyle, m.Value, m.CreateTimeTicks, new Action<IWarningConsumer>(m.PerformStopped));
                             }
                             else
                             {
-                                isSucceed = comer.OnWarningStarted(m.Sender, m.WarningStyle, m.Value, m.CreateTimeTicks, null);
+                                isSucceed = warningConsumer.OnWarningStarted(m.Sender, m.WarningStyle, m.Value, m.CreateTimeTicks, null);
                             }
                         }
                         catch (Exception ex)
                         {
-                            sLog.Warnf("RequestStart(5), sender:{0}, WarningStyle:{1}, consumer:{2}, Exception:{3}", m.Sender, m.WarningStyle, comer, ex.ToString());
+                            sLog.Warnf("RequestStart(5), sender:{0}, WarningStyle:{1}, consumer:{2}, Exception:{3}", m.Sender, m.WarningStyle, warningConsumer, ex.ToString());
                         }
                     }), new object[] { consumer, this });
                 }

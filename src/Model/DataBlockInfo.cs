@@ -303,7 +303,7 @@ namespace Zenteto.CommonModelLibrary.Model
         /// <returns></returns>
         public virtual ushort WordCount()
         {
-            if ((int)Unit < 2)
+            if (Unit < EnumUnitType.Word)
             {
                 return (ushort)((this.DataSize / 2) + this.DataSize % 2);
             }
@@ -377,13 +377,13 @@ namespace Zenteto.CommonModelLibrary.Model
             if (parts == null || parts.Length == 0)
                 throw new FormatException("invalid address format'" + address + "'");
 
-            string string_s = parts[0].Trim();
+            string firstToken = parts[0].Trim();
             string other = "";
             int addr = 0;
             foreach (EnumPlcDataBlockArea d in Enum.GetValues(typeof(EnumPlcDataBlockArea)))
             {
                 string v = d.ToString();
-                if (string.Compare(v, 0, string_s, 0, v.Length, true) == 0)
+                if (string.Compare(v, 0, firstToken, 0, v.Length, true) == 0)
                 {
                     if (parts.Length > 1)
                         other = parts[1].Trim();
@@ -407,7 +407,7 @@ namespace Zenteto.CommonModelLibrary.Model
                 if (parts.Length > 1 && int.TryParse(parts[0].Trim(), out device))
                     return new DataBlockInfo((EnumPlcDataBlockArea)(ushort)device, addr, length);
                 else
-                    return new DataBlockInfo((EnumPlcDataBlockArea)(ushort)1, addr, length);
+                    return new DataBlockInfo(EnumPlcDataBlockArea.DM, addr, length);
             }
             LoggerFactory.ForContext("DataBlockInfo").FormWarnf("无法解析PLC地址:{0}", address);
 

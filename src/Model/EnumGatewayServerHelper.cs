@@ -88,12 +88,12 @@ namespace Zenteto.CommonModelLibrary.Model
             EnumGatewayServerMap min_server = EnumGatewayServerMap.KSLT_A;
             foreach (EnumGatewayServerMap v in Enum.GetValues(typeof(EnumGatewayServerMap)))
             {
-                if (v == 0)
+                if (v == EnumGatewayServerMap.Unkown)
                     continue;
                 try
                 {
-                    string[] string_s = GetServerUrl(v);
-                    foreach (string url in string_s)
+                    string[] urls = GetServerUrl(v);
+                    foreach (string url in urls)
                     {
                         string ip = url.ToLower();
                         if (ip.StartsWith("http"))

@@ -121,12 +121,10 @@ namespace Zenteto.CommonModelLibrary.Model.Vision
 
         public virtual void AddRunResult(ProcessResultCode result, long run_time)
         {
-            var check_count = TotalRunCount;
-            this.TotalRunCount = check_count + 1;
+            this.TotalRunCount++;
             if (result != ProcessResultCode.Pass)
             {
-                check_count = TotalRunFailCount;
-                this.TotalRunFailCount = check_count + 1;
+                this.TotalRunFailCount++;
             }
 
             CacheList.AddLast(run_time);

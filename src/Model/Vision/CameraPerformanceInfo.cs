@@ -121,12 +121,10 @@ namespace Zenteto.CommonModelLibrary.Model.Vision
 
         public virtual void AddCaptureResult(ProcessResultCode result, long capture_time)
         {
-            var check_count = TotalCaptureCount;
-            this.TotalCaptureCount = check_count + 1;
+            this.TotalCaptureCount++;
             if (result != ProcessResultCode.Pass)
             {
-                check_count = TotalCaptureFailCount;
-                this.TotalCaptureFailCount = check_count + 1;
+                this.TotalCaptureFailCount++;
             }
 
             CacheList.AddLast(capture_time);

@@ -77,8 +77,8 @@ namespace Zenteto.CommonModelLibrary.Model.Motion.Motor
             string config = value as string;
             if (!string.IsNullOrEmpty(config))
             {
-                var converter = AbstractMotorMoveProfile.ConvertTypeFromString(config);
-                return converter != null ? converter : base.ConvertFrom(context, culture, value);
+                var profile = AbstractMotorMoveProfile.ConvertTypeFromString(config);
+                return profile != null ? profile : base.ConvertFrom(context, culture, value);
             }
             return base.ConvertFrom(context, culture, value);
         }
@@ -93,16 +93,16 @@ namespace Zenteto.CommonModelLibrary.Model.Motion.Motor
         /// <returns></returns>
         public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
         {
-            AbstractMotorMoveProfile offset = value as AbstractMotorMoveProfile;
-            if (offset != null)
+            AbstractMotorMoveProfile profile = value as AbstractMotorMoveProfile;
+            if (profile != null)
             {
                 if (destinationType == typeof(string))
                 {
-                    return offset.ConvertTypeToString();
+                    return profile.ConvertTypeToString();
                 }
                 if (destinationType == typeof(InstanceDescriptor))
                 {
-                    return new InstanceDescriptor(offset.GetType().GetConstructor(new Type[] { typeof(AbstractMotorMoveProfile) }), new object[] { offset });
+                    return new InstanceDescriptor(profile.GetType().GetConstructor(new Type[] { typeof(AbstractMotorMoveProfile) }), new object[] { profile });
                 }
             }
             return base.ConvertTo(context, culture, value, destinationType);
@@ -266,28 +266,28 @@ namespace Zenteto.CommonModelLibrary.Model.Motion.Motor
                 type = UserClazzTypeManager<MotorMoveProfileTypeConverterManager, AbstractMotorMoveProfile>.Instance().GetByFullName(name);
             if (type != null)
             {
-                var offset = Activator.CreateInstance(type) as AbstractMotorMoveProfile;
-                if (offset != null)
+                var profile = Activator.CreateInstance(type) as AbstractMotorMoveProfile;
+                if (profile != null)
                 {
-                    offset.CheckAndInitialize(null); // 先初始化
+                    profile.CheckAndInitialize(null); // 先初始化
                     // 再赋值
                     if (split > 0)
                     {
-                        foreach (var property in offset.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+                        foreach (var property in profile.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
                         {
                             if (string.Compare(property.Name, "Axis", true) == 0)
                             {
                                 var strs = stringValue.Substring(split + 1).Split(new char[] { ',' });
                                 if (property.CanWrite && strs != null)
                                 {
-                                    property.SetValue(offset, Convert.ChangeType(strs[0], property.PropertyType), null);
+                                    property.SetValue(profile, Convert.ChangeType(strs[0], property.PropertyType), null);
                                 }
                                 break;
                             }
                         }
                     }
                 }
-                return offset; // 返回创建的 AbstractMotorMoveProfile 对象
+                return profile; // 返回创建的 AbstractMotorMoveProfile 对象
             }
             return null;
         }
