@@ -66,15 +66,21 @@ namespace Zenteto.CommonModelLibrary.Attr
             }
             else if (pi.PropertyType.IsValueType)
             {
-                Type t = Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType;
-                if (t.IsEnum)
-                    t = Enum.GetUnderlyingType(t);
-                return Marshal.SizeOf(t);
+                return SizeOfValueType(pi.PropertyType);
             }
             else
             {
                 return 0;
             }
+        }
+
+        /// <summary>
+        /// 值类型的字节数, 可空类型和枚举按其基础类型计算
+        /// </summary>
+        internal static int SizeOfValueType(Type t)
+        {
+            t = Nullable.GetUnderlyingType(t) ?? t;
+            return Marshal.SizeOf(t.IsEnum ? Enum.GetUnderlyingType(t) : t);
         }
 
         public static int GetValue(Type obj)

@@ -33,10 +33,7 @@ namespace Zenteto.CommonModelLibrary.Attr
             }
             else if (pi.PropertyType.IsValueType)
             {
-                Type t = Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType;
-                if (t.IsEnum)
-                    t = Enum.GetUnderlyingType(t);
-                return Marshal.SizeOf(t);
+                return DefaultSizeAttribute.SizeOfValueType(pi.PropertyType);
             }
             else
             {
