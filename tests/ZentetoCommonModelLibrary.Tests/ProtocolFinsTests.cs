@@ -163,6 +163,10 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.Equal(17, read);
             Assert.Equal(AbstractFinsMessage.CommandCode.Error, err.Command);
             Assert.Equal(1u, err.ErrorCode);
+            var buffer = new byte[16];
+            int end = 0;
+            new ErrorFinsMessage { ErrorCode = 3 }.TryBinaryEncode(buffer, ref end, buffer.Length);
+            Assert.Equal(TcpHead + " 00 00 00 08 00 00 00 03 00 00 00 03", ProtocolWire.ToHex(buffer));
 
             var headerError = ProtocolWire.Decode(p, TcpHead + " 00 00 00 16 00 00 00 02 00 00 00 02 C0 00 02 00 00 00 00 00 00 02 01 02 00 00", out read) as FinsTcpDataFrameMessage;
             Assert.Equal(2u, headerError.ErrorCode);

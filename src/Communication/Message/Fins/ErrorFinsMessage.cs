@@ -15,14 +15,14 @@ namespace Zenteto.CommonModelLibrary.Communication.Message.Fins
 
         public byte[] Payload { set; get; } = null;
 
-        public ErrorFinsMessage()
+        public ErrorFinsMessage() : base(CommandCode.Error)
         {
         }
 
         /// <summary>
         /// 构造缺省实例
         /// </summary>
-        public ErrorFinsMessage(byte seqID) : base(seqID)
+        public ErrorFinsMessage(byte seqID) : base(CommandCode.Error, seqID)
         {
         }
 
