@@ -75,11 +75,12 @@ namespace Zenteto.CommonModelLibrary.Attr
         }
 
         /// <summary>
-        /// 值类型的字节数, 可空类型和枚举按其基础类型计算
+        /// 值类型的字节数, 可空类型和枚举按其基础类型计算, DateTime按其Ticks(Int64)计算
         /// </summary>
         internal static int SizeOfValueType(Type t)
         {
             t = Nullable.GetUnderlyingType(t) ?? t;
+            if (t == typeof(DateTime)) t = typeof(long);
             return Marshal.SizeOf(t.IsEnum ? Enum.GetUnderlyingType(t) : t);
         }
 

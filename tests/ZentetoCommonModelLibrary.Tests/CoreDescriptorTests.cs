@@ -189,6 +189,7 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.Equal(10, DefaultSizeAttribute.MeasureLength(typeof(CoreFramePacket).GetProperty("Name")));
             Assert.Equal(0, DefaultSizeAttribute.MeasureLength(typeof(CoreFramePacket).GetProperty("Body")));
             Assert.Equal(4, DefaultSizeAttribute.MeasureLength(typeof(DateTime).GetProperty("Kind")));
+            Assert.Equal(8, DefaultSizeAttribute.MeasureLength(typeof(DateTimeOffset).GetProperty("DateTime")));
             Assert.True(DefaultSizeAttribute.SetValue(typeof(CoreFixedPacket), 16));
             Assert.Equal(16, DefaultSizeAttribute.MeasureClazzDefaultSize(typeof(CoreFixedPacket)));
             DefaultSizeAttribute.SetValue(typeof(CoreFixedPacket), 64);
