@@ -111,7 +111,7 @@ namespace Zenteto.CommonModelLibrary.Users
 					{
 						num = 1;
 					}
-					else
+					else if (base.CreateTimeTicks < other.CreateTimeTicks)
 					{
 						num = -1;
 					}
@@ -152,7 +152,8 @@ namespace Zenteto.CommonModelLibrary.Users
 
 		public OperateResult<IUserPermission> Login(string userid, string pwd, object tag)
 		{
-			return OperateResult.CreateSuccessResult<IUserPermission>(this.mCurrentUser);
+			// 本库不保存用户密码, 无法验证; 登录须经 UserLoginSuccess(带校验码的用户信息)
+			return new OperateResult<IUserPermission>("Can't verify user:" + userid);
 		}
 
 		private string ComputeVerifyCode(UserInfo user)

@@ -103,7 +103,7 @@ namespace Zenteto.CommonModelLibrary.Tests
                 var file = SerializerHelper.LoadBinaryCacheData<List<string>>("LOGIN_CACHE_USERS.dat");
                 Assert.Equal("e7", file[0]);
                 Assert.Equal("e7", seen.Single().ID);
-                Assert.True(sMgr.Login("nobody", "wrong", null).IsSuccess);
+                Assert.False(sMgr.Login("nobody", "wrong", null).IsSuccess);
                 sMgr.Logout();
                 Assert.False(sMgr.IsLogined());
                 Assert.True(sMgr.IsGuest());
@@ -187,6 +187,7 @@ namespace Zenteto.CommonModelLibrary.Tests
                 Assert.True(sMgr.PopLogs(out info));
                 Assert.Equal("Acc", info.PropertyName);
                 Assert.Equal("", info.OldValue);
+                Assert.Equal(0, info.CompareTo(info));
                 sMgr.UserLoginSuccess(Signed("e8", UserRoleTypeEnum.Engineer));
                 sMgr.SetProfileChanged("Jerk", 3, 4);
                 sMgr.RemoveLogs(l => l.PropertyName == "Speed");
