@@ -355,6 +355,9 @@ namespace Zenteto.CommonModelLibrary.Tests
             Assert.True(m1[1].Item4 >= 95);
             Assert.Same(m1[0].Item3, m1[1].Item3);
             Assert.NotSame(m1[0].Item3, got.Single(g => "M2".Equals(g.Item1)).Item3);
+            var joining = new Thread(pools.Join) { IsBackground = true };
+            joining.Start();
+            Assert.True(joining.Join(5000));
             pools.Dispose();
         }
 

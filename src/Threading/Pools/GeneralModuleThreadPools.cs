@@ -481,7 +481,7 @@ namespace Zenteto.CommonModelLibrary.Threading.Pools
             var sw = new Stopwatch();
             try
             {
-                while (IsCanceled() == false)
+                while (IsCanceled() == false && info.CacheList.IsDispose() == false)//Join释放队列后退出
                 {
                     var timeDelta = 0;
                     T msg = default(T);
